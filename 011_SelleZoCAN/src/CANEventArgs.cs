@@ -1,0 +1,82 @@
+namespace SelleZo.CAN {
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Event for catching received CAN frames.
+/// </summary>
+[ClassInterface(ClassInterfaceType.AutoDispatch)]
+[Serializable()]
+public class CANEventArgs : EventArgs {
+public enum EventType {
+Receive = 0,
+/// <summary>
+/// TransmitNotify takes the value 1, following Receive.
+/// </summary>
+TransmitNotify
+}
+/// <summary>
+/// The message.
+/// </summary>
+public readonly IMessage EventMessage;
+/// <summary>
+/// The cause of the event.
+/// </summary>
+public readonly EventType Cause;
+/// <summary>
+/// Creates a new CANEventArgs.
+/// </summary>
+/// <param name="type">The type (cause) of the message.</param>
+/// <param name="msg">The message.</param>
+public CANEventArgs(EventType type, IMessage msg)
+{
+Cause = type;
+EventMessage = msg;
+}
+}
+
+/// <summary>
+/// Event for catching error events.
+/// </summary>
+[ClassInterface(ClassInterfaceType.AutoDispatch)]
+[Serializable()]
+public class CANErrorEventArgs : EventArgs {
+private string _message;
+/// <summary>
+/// The error associated with this event.
+/// </summary>
+public string Message {
+get {
+return _message;
+}
+}
+/// <summary>
+/// Creates a new CANErrorEventArgs.
+/// </summary>
+/// <param name="message">The error message text.</param>
+public CANErrorEventArgs( string message )
+{
+_message = message;
+}
+}
+
+/// <summary>
+/// Event for catching bus state change events.
+/// </summary>
+[ClassInterface(ClassInterfaceType.AutoDispatch)]
+[Serializable()]
+public class CANBusStateEventArgs : EventArgs {
+/// <summary>
+/// The associated CAN bus state.
+/// </summary>
+public readonly CANBusState State;
+/// <summary>
+/// Creates a new CANBusStateEventArgs.
+/// </summary>
+/// <param name="theState">The CANBusState which side this event.</param>
+public CANBusStateEventArgs(CANBusState theState)
+{
+State = theState;
+}
+}
+}
