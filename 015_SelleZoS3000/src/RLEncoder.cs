@@ -2,7 +2,7 @@ namespace SelleZo.S3000
 {
     class RLEncoder
     {
-        const int MAX_RUN = 127 + 2;
+        const int MAX_RUN = 127 + 1;
         const int MAX_LIT = 128;
 
         /// <summary>
@@ -11,7 +11,8 @@ namespace SelleZo.S3000
         public static int GetReducedDataLen(byte[] data, int offset, int count)
         {
             int charIndex = 0;
-            int charConst = 1;
+            int charConst = 0;
+            int litStart = 0;
             int totalCount = 0;
 
             byte lastChar = data[offset + charIndex];
@@ -20,11 +21,18 @@ namespace SelleZo.S3000
                 byte currChar = data[offset + charIndex];
                 if (currChar == lastChar)
                 {
+                    if (charConst == 1)
+                    {
+                        totalCount += (charIndex - litStart - 1) + (charIndex - litStart - 1 + MAX_LIT) / (MAX_LIT + 1);
+                        litStart = charIndex - 1;
+                    }
+
                     if (charConst == MAX_RUN)
                     {
-                        totalCount += 1;
+                        totalCount += 2;
                         lastChar = currChar;
                         charConst = 1;
+                        litStart = charIndex;
                     }
                     else
                     {
@@ -38,6 +46,7 @@ namespace SelleZo.S3000
                         totalCount += 2;
                         lastChar = currChar;
                         charConst = 1;
+                        litStart = charIndex;
                     }
                     else
                     {
@@ -53,7 +62,7 @@ namespace SelleZo.S3000
             }
             else
             {
-                totalCount += 2 + lastChar;
+                totalCount += (charIndex - litStart) + (charIndex - litStart + MAX_LIT) / (MAX_LIT + 1);
             }
 
             return totalCount;
@@ -64,7 +73,7 @@ namespace SelleZo.S3000
             System.IO.MemoryStream mem = new System.IO.MemoryStream();
 
             int charIndex = 0;
-            int charConst = 1;
+            int charConst = 0;
             int litStart = 0;
 
             byte lastChar = data[offset + charIndex];
@@ -75,6 +84,21 @@ namespace SelleZo.S3000
                 {
                     if (charConst == 1)
                     {
+                        while ((charIndex - litStart - 2) > MAX_LIT)
+                        {
+                            byte b = (byte)MAX_LIT;
+                            mem.WriteByte(b);
+                            mem.Write(data, offset + litStart, MAX_LIT + 1);
+                            litStart += MAX_LIT + 1;
+                        }
+
+                        if (charIndex - 1 != litStart)
+                        {
+                            byte b = (byte)(charIndex - litStart - 2);
+                            mem.WriteByte(b);
+                            mem.Write(data, offset + litStart, charIndex - litStart - 1);
+                        }
+
                         litStart = charIndex - 1;
                     }
 
@@ -85,6 +109,7 @@ namespace SelleZo.S3000
 
                         charConst = 1;
                         lastChar = currChar;
+                        litStart = charIndex;
                     }
                     else
                     {
@@ -95,21 +120,6 @@ namespace SelleZo.S3000
                 {
                     if (charConst > 1)
                     {
-                        while (((litStart - charIndex) * charConst) > MAX_LIT)
-                        {
-                            byte b = (byte)MAX_LIT;
-                            mem.WriteByte(b);
-                            mem.Write(data, offset + litStart, MAX_LIT);
-                            litStart += (ushort)MAX_LIT;
-                        }
-
-                        if (charIndex != litStart)
-                        {
-                            byte b = (byte)(charIndex - litStart - 1);
-                            mem.WriteByte(b);
-                            mem.Write(data, offset + litStart, charIndex - litStart);
-                        }
-
                         mem.WriteByte((byte)(MAX_LIT - 1 + charConst));
                         mem.WriteByte(lastChar);
 
@@ -120,7 +130,6 @@ namespace SelleZo.S3000
                     }
                     else
                     {
-                        litStart = charIndex;
                         lastChar = currChar;
                     }
                 }
@@ -137,14 +146,14 @@ namespace SelleZo.S3000
                 while (((charIndex - litStart - 1) * charConst) > MAX_LIT)
                 {
                     mem.WriteByte((byte)MAX_LIT);
-                    mem.Write(data, litStart, MAX_LIT);
-                    litStart += MAX_LIT;
+                    mem.Write(data, offset + litStart, MAX_LIT + 1);
+                    litStart += MAX_LIT + 1;
                 }
 
                 if (charIndex != litStart)
                 {
                     mem.WriteByte((byte)(charIndex - litStart - 1));
-                    mem.Write(data, litStart, charIndex - litStart);
+                    mem.Write(data, offset + litStart, charIndex - litStart);
                 }
             }
             byte[] rslt = mem.ToArray();

@@ -195,7 +195,7 @@ namespace SelleZo.S3000
             uint datOffs = (uint)(8 * ((ulong)(fileHdr.SectionPtr + 24 * fileHdr.SectionCount + 7) / 8));
             for (int i = 0; i < Sections.Count; i++)
             {
-                sectData[i] = Sections[i].Data;
+                sectData[i] = Sections[i].GetData();
                 sect[i].Flags = S3KFile.SectionFlags.RLEReduced;
                 sect[i].Address = (uint)Sections[i].Address;
                 sect[i].Length = (uint)Sections[i].Length;
