@@ -42,6 +42,9 @@ EventMessage = msg;
 [Serializable()]
 public class CANErrorEventArgs : EventArgs {
 private string _message;
+private int _errorCode;
+private int _messagesRXed;
+private int _spot;
 /// <summary>
 /// The error associated with this event.
 /// </summary>
@@ -57,6 +60,41 @@ return _message;
 public CANErrorEventArgs( string message )
 {
 _message = message;
+}
+/// <summary>
+/// Creates a new CANErrorEventArgs with the device's error code, the number of messages
+/// received before the error and the place in the device where it arose.
+/// </summary>
+public CANErrorEventArgs( string message, int errorCode, int messagesRXed, int spot )
+{
+_message = message;
+_errorCode = errorCode;
+_messagesRXed = messagesRXed;
+_spot = spot;
+}
+/// <summary>
+/// The device's error code (0 when the device gives none).
+/// </summary>
+public int ErrorCode {
+get {
+return _errorCode;
+}
+}
+/// <summary>
+/// The number of messages the channel had received when the error arose.
+/// </summary>
+public int MessagesRXed {
+get {
+return _messagesRXed;
+}
+}
+/// <summary>
+/// Where in the device the error arose (0 when not given).
+/// </summary>
+public int spot {
+get {
+return _spot;
+}
 }
 }
 

@@ -198,6 +198,7 @@ namespace SelleZo.CAN
             }
 
             // IFAK USB CAN
+#if IFAK // no IfakCANDevice source: left out of the build
             try
             {
                 listDevs.Add(DeviceInfo.FromType(typeof(SelleZo.CAN.Ifak.IfakCANDevice)));
@@ -205,6 +206,7 @@ namespace SelleZo.CAN
             catch
             {
             }
+#endif
 
             // Vector CAN adapters.
             try

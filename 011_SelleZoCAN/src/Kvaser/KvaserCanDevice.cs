@@ -86,6 +86,12 @@ namespace SelleZo.CAN.Kvaser
                 }
             }
 
+            /// <summary>Check a CANlib status; Result carries the same canERR_* numbers.</summary>
+            private void CheckResult(Canlib.canStatus stat)
+            {
+                this.CheckResult((Result)stat);
+            }
+
             /// <summary>
             /// Moves the tracked bus state toward the requested one and raises ChipStateChanged
             /// only if the stored state really changes. The transition helpers may rewrite bs, so a
@@ -685,9 +691,9 @@ namespace SelleZo.CAN.Kvaser
             {
                 public CanLibWaitEvent(object we)
                 {
-                    // The driver value arrives boxed. Unboxing it as uint requires the boxed type
-                    // to be exactly uint, or an InvalidCastException is thrown.
-                    uint hand = (uint)we;
+                    // The driver value arrives boxed (uint from the driver, a wider integer on
+                    // 64-bit); it is widened so the handle keeps all its bits.
+                    long hand = Convert.ToInt64(we);
                     IntPtr handle = new IntPtr(hand);
                     // ownsHandle is true, so disposing or finalizing this WaitHandle closes the
                     // native handle.

@@ -171,10 +171,10 @@ namespace SelleZo.CAN.Vector
 				}
 			}
 
-			private void Fire_OnError(string message)
+			private void Fire_OnError(string message, int errorCode = 0)
 			{
 				if (_receivedError != null) {
-					_receivedError(this, new CANErrorEventArgs(message));
+					_receivedError(this, new CANErrorEventArgs(message, errorCode, 0, 0));
 				}
 			}
 
@@ -206,7 +206,7 @@ namespace SelleZo.CAN.Vector
 							// The queue emptied early, which ends this pass instead of reporting
 							// an error.
 							if (r == Result.QueueIsEmpty) break;
-							if (r != Result.Success) Fire_OnError(VException.GetMessageForResult(r));
+							if (r != Result.Success) Fire_OnError(VException.GetMessageForResult(r), (int)r);
 							else DispatchReceivedEvent(evt);
 						} catch(Exception ex) {
 							Fire_OnError(ex.Message);
@@ -241,7 +241,7 @@ namespace SelleZo.CAN.Vector
 						Message msg = MsgFromVEvent(evt);
 						// Error flag is checked first, so an error frame is never passed on as a
 						// receive or transmit.
-						if (((byte)evt.tagData.msg_flags & (byte)MessageFlags.Error) != 0)
+						if (((byte)evt.tagData.msg_flags & (byte)MessageFlags.ErrorFrame) != 0)
 						{
 							// In error-passive, error frames are tolerated and otherwise dropped
 							// silently; in any other state the throw is caught by ReceiveCallback
@@ -251,7 +251,7 @@ namespace SelleZo.CAN.Vector
 								throw new Exception("Received error frame.");
 							}
 						}
-						else if (((byte)evt.tagData.msg_flags & (byte)MessageFlags.TransmitRequest) != 0)
+						else if (((byte)evt.tagData.msg_flags & (byte)MessageFlags.TxNotify) != 0)
 						{
 							Fire_OnTransmit(msg);
 						}
@@ -623,7 +623,7 @@ namespace SelleZo.CAN.Vector
 				lock(this)
 				{
 					VEvent evt = new VEvent();
-					evt.type = (byte)EventType.Transmit;
+					evt.type = (byte)EventType.TransmitMsg;
 					evt.chanIndex = (byte)_channelIndex;
 
 					evt.tagData.msg_id = (uint)msg.Id;
