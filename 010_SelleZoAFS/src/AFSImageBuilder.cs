@@ -165,6 +165,10 @@ namespace SelleZo.AFS {
                 calzones = new FlashZone[] { new FlashZone(calstartInt, calendInt) };
             }
 
+            if (codezones == null) {
+                throw new Exception("No flash zones for ECM type " + info.ECMType + " in the ECU list file.");
+            }
+
             // Merge
             HexFile hFile = new HexFile();
 
@@ -200,7 +204,7 @@ namespace SelleZo.AFS {
                     int srcStart = Math.Max(zone.start, section.BaseAddress);
                     int srcEnd = Math.Min(zone.end, section.BaseAddress + section.Length);
 
-                    if (srcStart >= zone.start && srcStart < zone.end && srcEnd > zone.start && srcEnd >= zone.end) {
+                    if (srcStart >= zone.start && srcStart < zone.end && srcEnd > zone.start && srcEnd <= zone.end) {
 
                         int srcOffset = srcStart - section.BaseAddress;
                         int srcLength = srcEnd - srcStart;

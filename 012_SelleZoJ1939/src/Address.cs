@@ -9,6 +9,11 @@ namespace SelleZo.J1939
     public static class Address
     {
         /// <summary>
+        /// Address of the first engine.
+        /// </summary>
+        public const byte Engine0 = 0x00;
+
+        /// <summary>
         /// Address of the first diagnostic tool.
         /// </summary>
         public const byte AddressTool1 = 0xF9;

@@ -603,7 +603,7 @@ public class Connection : Component, IConnection
     private void OnReceivedCANFrame(object src, CANEventArgs e)
     {
         // standard frames are handled separately
-        if(e.EventMessage.Flags == MessageFlags.Std)
+        if((e.EventMessage.Flags & MessageFlags.Extended) == 0)
         {
             // 11-bit frames are never decoded as J1939 groups and never reach the filter chain.
             HandleReceiveStd(new Message(e.EventMessage.Flags, e.EventMessage.Id, e.EventMessage.Data));
@@ -899,7 +899,8 @@ public class Connection : Component, IConnection
             // only look at messages directed at us or at everyone
             if (pgn.Destination == 255 || pgn.Destination == conn.Address)
             {
-                if (pgn.Number == number && pgn.Source == from)
+                // a request to all (255) is answered by whichever module holds the group
+                if (pgn.Number == number && (from == 255 || pgn.Source == from))
                 {
                     this.pgn = pgn;
                     evt.Set();

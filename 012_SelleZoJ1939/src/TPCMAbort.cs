@@ -10,7 +10,7 @@ namespace SelleZo.J1939
         /// Transport-protocol abort message; byte 1 holds the reason and bytes 2 to 4 are reserved.
         /// </summary>
         public TPCMAbort(byte Src, byte Dest, int PGNumber, TPAbortReason Reason) :
-			base(new PGN((byte)7, PGN.TP_CM, Src, Dest, new byte[8]))
+			base(new PGN((byte)7, SelleZo.J1939.PGN.TP_CM, Src, Dest, new byte[8]))
 		{
             // The null and global addresses are rejected because an abort is sent to one
             // connection partner.

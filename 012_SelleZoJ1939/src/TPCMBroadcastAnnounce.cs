@@ -10,7 +10,7 @@ namespace SelleZo.J1939
     internal class TPCMBroadcastAnnounce : TPControlMessage
     {
         public TPCMBroadcastAnnounce(byte Src, int PGNumber, short DataLen) :
-            base(new PGN(7, PGN.TP_CM, Src, 0xFF, new byte[8]))
+            base(new PGN(7, SelleZo.J1939.PGN.TP_CM, Src, 0xFF, new byte[8]))
         {
             ControlByte = TPControlByte.BAM;
             DataLength = DataLen;

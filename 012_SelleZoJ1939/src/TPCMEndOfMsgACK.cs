@@ -10,7 +10,7 @@ namespace SelleZo.J1939
     internal class TPCMEndOfMsgACK : TPControlMessage
     {
         public TPCMEndOfMsgACK(byte Src, byte Dest, int PGNumber, short DataLen) :
-            base(new PGN(7, PGN.TP_CM, Src, Dest, new byte[8]))
+            base(new PGN(7, SelleZo.J1939.PGN.TP_CM, Src, Dest, new byte[8]))
         {
             // The null (0xFE) and global (0xFF) addresses are rejected because this acknowledgment
             // must go to a single node.

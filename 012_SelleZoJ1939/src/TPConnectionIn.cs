@@ -99,7 +99,7 @@ namespace SelleZo.J1939
                         // Nothing to do, state changes from server thread
                         break;
                     case States.RTSOrBAMReceived:
-                        if (destination != TPAddress.Broadcast)
+                        if (destination != Address.GlobalAddress)
                         { // Ready to send CTS
                             state = States.SendCTS;
                             goto case States.SendCTS;
@@ -115,7 +115,7 @@ namespace SelleZo.J1939
                         }
                         break;
                     case States.SendCTS:
-                        if (destination != TPAddress.Broadcast)
+                        if (destination != Address.GlobalAddress)
                         { 
                             SendCTS();
                             // The sender gets longer to answer a CTS than the gap allowed between
@@ -132,7 +132,7 @@ namespace SelleZo.J1939
                         }
                         break;
                     case States.SendEOM:
-                        if (destination != TPAddress.Broadcast)
+                        if (destination != Address.GlobalAddress)
                         {
                             SendEOM();
                             ReceiveComplete();
@@ -162,7 +162,7 @@ namespace SelleZo.J1939
                             // On a unicast session an out-of-order packet makes the receiver ask
                             // again from nextPacket + 1. On a broadcast there is no way to ask
                             // again, so the session is dropped.
-                            if (destination != TPAddress.Broadcast)
+                            if (destination != Address.GlobalAddress)
                             {
                                 state = States.SendCTS;
                                 goto case States.SendCTS;
@@ -183,7 +183,7 @@ namespace SelleZo.J1939
                             // sent before the message is delivered.
                             if (nextPacket == packetCount)
                             { // success! all packets have been received
-                                if (destination != TPAddress.Broadcast)
+                                if (destination != Address.GlobalAddress)
                                 {
                                     state = States.SendEOM;
 									goto case States.SendEOM;
@@ -199,7 +199,7 @@ namespace SelleZo.J1939
                                 // granted window is used up and a new CTS is due.
                                 if (ctsCount <= 0)
                                 { // out of CTS
-                                    if (destination != TPAddress.Broadcast)
+                                    if (destination != Address.GlobalAddress)
                                     {
                                         state = States.SendCTS;
                                         goto case States.SendCTS;
@@ -278,7 +278,7 @@ namespace SelleZo.J1939
                             ctsCount = 255;
                             packetCount = r.NumberOfPackets;
                             source = r.PGN.Source;
-                            destination = TPAddress.Broadcast;
+                            destination = Address.GlobalAddress;
                             state = States.RTSOrBAMReceived;
                         } 
                         else
@@ -354,7 +354,7 @@ namespace SelleZo.J1939
         /// </summary>
         private void SendAbort(TPAbortReason reason)
         {
-            if (destination != TPAddress.Broadcast)
+            if (destination != Address.GlobalAddress)
             {
                 // Source and destination are swapped from the received session, so the reply goes
                 // back to the sender.
@@ -365,11 +365,11 @@ namespace SelleZo.J1939
 
         private void SendCTS()
         {
-            if (this.destination != TPAddress.Broadcast)
+            if (this.destination != Address.GlobalAddress)
             {
-                // Asks the sender to go on from the next missing packet, granting packetCount
-                // packets rather than maxCTS.
-                TPCMClearToSend cts = new TPCMClearToSend(this.destination, this.source, pgNumber, (byte)(nextPacket + 1), packetCount);
+                // Asks the sender to go on from the next missing packet, granting no more than
+                // the maximum per CTS that its RTS allowed.
+                TPCMClearToSend cts = new TPCMClearToSend(this.destination, this.source, pgNumber, (byte)(nextPacket + 1), Math.Min(maxCTS, packetCount));
                 manager.SendPGN(cts);
                 ctsCount = maxCTS;
             }
@@ -377,7 +377,7 @@ namespace SelleZo.J1939
 
         private void SendEOM()
         {
-            if (this.destination != TPAddress.Broadcast)
+            if (this.destination != Address.GlobalAddress)
             {
                 TPCMEndOfMsgACK em = new TPCMEndOfMsgACK(this.destination, this.source, pgNumber, (short)data.Length );
                 manager.SendPGN(em);

@@ -95,7 +95,7 @@ namespace SelleZo.J1939
                         SetTimeout(TimeoutTr, TimeoutTr);
                         goto case States.RTSOrBAMSent;
                     case States.RTSOrBAMSent:
-                        if (destination != TPAddress.Broadcast) 
+                        if (destination != Address.GlobalAddress) 
                         {
                             // Wait T3 time to see if CTS is received                          
                             timer = TPConnectionOut.TimeoutT3;
@@ -115,7 +115,7 @@ namespace SelleZo.J1939
                         break;                        
                     case States.WaitingCTS:
                     case States.WaitingEOM:
-                        if (destination != TPAddress.Broadcast)
+                        if (destination != Address.GlobalAddress)
                         {
                             // Each timer tick uses up one unit of the wait. Reaching zero without
                             // a CTS or EOM aborts with Timeout.
@@ -154,7 +154,7 @@ namespace SelleZo.J1939
                         if (nextPacket == packetCount)
                         { 
                             // All packets sent
-                            if (destination != TPAddress.Broadcast)
+                            if (destination != Address.GlobalAddress)
                             {
                                 // Unicast waits for EOM acknowledgement.
                                 state = States.WaitingEOM;
@@ -170,7 +170,7 @@ namespace SelleZo.J1939
                         {
                             if (ctsCount <= 0)
                             { // out of CTS - need to wait.
-                                Debug.Assert(this.destination != TPAddress.Broadcast, "CTSCount==0 with global address destination.");
+                                Debug.Assert(this.destination != Address.GlobalAddress, "CTSCount==0 with global address destination.");
                                 state = States.WaitingCTS;
                                 timer = TPConnectionOut.TimeoutT3;
                             }
@@ -204,9 +204,9 @@ namespace SelleZo.J1939
                         {
                             // A CTS can restart from any packet. The count is capped at
                             // packetCount so a bad NextPacket can't send past the end. NextPacket
-                            // 0 gives -1 and so a negative value.
+                            // 0 is taken as 1, the first packet.
                             this.ctsCount = cts.NumberOfPacketsToSend;
-                            nextPacket = (byte)Math.Min(cts.NextPacket - 1, packetCount);
+                            nextPacket = (byte)Math.Max(0, Math.Min(cts.NextPacket - 1, packetCount));
                             state = States.CTSReceived;
                         }
                         else
@@ -252,7 +252,7 @@ namespace SelleZo.J1939
 
         private void SendRTSOrBAM()
         {
-            if (destination != TPAddress.Broadcast)
+            if (destination != Address.GlobalAddress)
             {
                 TPCMRequestToSend rts = new TPCMRequestToSend(source, destination, pgNumber, (short)data.Length);
                 manager.SendPGN(rts);
@@ -279,7 +279,7 @@ namespace SelleZo.J1939
                     0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF 
                 };
                 Array.Copy(data, nextToSend * 7, tpData, 1, bytesToSend);
-                manager.SendPGN(new PGN((byte)7, TPDT.Number, this.source, this.destination, tpData));
+                manager.SendPGN(new PGN((byte)7, PGN.TP_DT, this.source, this.destination, tpData));
                 ctsCount--;
                 nextPacket++;
             }

@@ -53,7 +53,7 @@ namespace SelleZo.J1939
         public static TPControlMessage FromPGN(IPGN pgn)
         {
             if (pgn == null) throw new ArgumentNullException("pgn");
-            if (pgn.Number != TPCM.Number)
+            if (pgn.Number != SelleZo.J1939.PGN.TP_CM)
             {
                 throw new ArgumentException("Invalid parameter group number.", "pgn");
             }
@@ -96,11 +96,11 @@ namespace SelleZo.J1939
         /// The RTS always offers a per-CTS limit of 0xFF, i.e. it does not restrict the receiver.
         /// </summary>
         public TPCMRequestToSend(byte Src, byte Dest, int PGNumber, short DataLen)
-            : base(new PGN((byte)7, TPCM.Number, Src, Dest, new byte[8]))
+            : base(new PGN((byte)7, SelleZo.J1939.PGN.TP_CM, Src, Dest, new byte[8]))
         {
             // Refuses the null address and anything above it, which includes the broadcast
             // address. A broadcast must use BAM.
-            if (Dest >= TPAddress.Null) throw new ArgumentException("Invalid destination address.", "Dest");
+            if (Dest >= Address.NullAddress) throw new ArgumentException("Invalid destination address.", "Dest");
             this.ControlByte = TPControlByte.RTS;
             this.DataLength = DataLen;
             this.MaxCTS = 0xFF;
@@ -108,7 +108,7 @@ namespace SelleZo.J1939
         }
 
         public TPCMRequestToSend(byte Dest, int PGNumber, short DataLen)
-            : this(TPAddress.Null, Dest, PGNumber, DataLen) { }
+            : this(Address.NullAddress, Dest, PGNumber, DataLen) { }
 
         /// <summary>
         /// Parsing a received frame only asserts in debug builds. Release builds trust the frame,
@@ -157,9 +157,9 @@ namespace SelleZo.J1939
     class TPCMClearToSend : TPControlMessage
     {
         public TPCMClearToSend(byte Src, byte Dest, int PGNumber, byte NextPacket, byte NumberToSend)
-            : base(new PGN((byte)7, TPCM.Number, Src, Dest, new byte[8]))
+            : base(new PGN((byte)7, SelleZo.J1939.PGN.TP_CM, Src, Dest, new byte[8]))
         {
-            if (Dest >= TPAddress.Null) throw new ArgumentException("Invalid destination address.", "Dest");
+            if (Dest >= Address.NullAddress) throw new ArgumentException("Invalid destination address.", "Dest");
             this.ControlByte = TPControlByte.CTS;
             this.NextPacket = NextPacket;
             this.NumberOfPacketsToSend = NumberToSend;
@@ -167,7 +167,7 @@ namespace SelleZo.J1939
         }
 
         public TPCMClearToSend(byte Dest, int PGNumber, byte NextPacket, byte NumberToSend)
-            : this(TPAddress.Null, Dest, PGNumber, NextPacket, NumberToSend) { }
+            : this(Address.NullAddress, Dest, PGNumber, NextPacket, NumberToSend) { }
 
         internal TPCMClearToSend(IPGN pgn)
             : base(pgn)

@@ -14,20 +14,20 @@ namespace SelleZo.J1939
         {
             if (pgn == null) throw new ArgumentNullException("pgn");
             if (pgn.Data.Length != 8) throw new ArgumentException("Invalid PGN data length.", "pgn");
-            if (pgn.Number != TPDT.Number) throw new ArgumentException("PGN is not a TP.DT message.", "pgn");
+            if (pgn.Number != SelleZo.J1939.PGN.TP_DT) throw new ArgumentException("PGN is not a TP.DT message.", "pgn");
             this.pgn = pgn;
         }
 
         public TPDataMessage(byte src, byte dest, byte seq, byte[] data)
         {
             // The frame starts zeroed. The sequence and data setters below fill it.
-            this.pgn = new PGN((byte)7, TPDT.Number, src, dest, new byte[8]);
+            this.pgn = new PGN((byte)7, SelleZo.J1939.PGN.TP_DT, src, dest, new byte[8]);
             this.SequenceNum = seq;
             this.Data = data;
         }
 
         public TPDataMessage(byte dest, byte seq, byte[] data)
-            : this(TPAddress.Null, dest, seq, data)
+            : this(Address.NullAddress, dest, seq, data)
         {
         }
 

@@ -110,17 +110,17 @@ namespace SelleZo.J1939.Data
 			foreach (Module module in Modules) {
                 if (module.Address == address)
                 {
-                    if (CAN.Global.ECUType == CAN.ECUType.S3000 && module.Name == "S3000") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.MEFI5 && module.Name == "MEFI5") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.MEFI6 && module.Name == "MEFI6") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.A36 && module.Name == "A36") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.S3000 && module.Name == "S3000") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI5 && module.Name == "MEFI5") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI6 && module.Name == "MEFI6") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.A36 && module.Name == "A36") return module;
 
                     // The empty block ends this iteration just as continue does. An "S3000" module
                     // is therefore never returned unless the type is S3000.
-                    if ((CAN.Global.ECUType != CAN.ECUType.S3000) && module.Name == "S3000") { }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.MEFI5) && module.Name == "MEFI5") { continue; }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.MEFI6) && module.Name == "MEFI6") { continue; }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.A36) && module.Name == "A36") { continue; }
+                    if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.S3000) && module.Name == "S3000") { }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI5) && module.Name == "MEFI5") { continue; }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI6) && module.Name == "MEFI6") { continue; }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.A36) && module.Name == "A36") { continue; }
                     else return module;
                 }
             }
@@ -142,18 +142,18 @@ namespace SelleZo.J1939.Data
 				// instead of throwing, and the S3000 test below uses ">" rather than "!=".
 				if (module.Address == address)
                 {
-                    if (CAN.Global.ECUType == CAN.ECUType.S3000 && module.Name == "S3000") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.MEFI5 && module.Name == "MEFI5") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.MEFI6 && module.Name == "MEFI6") return module;
-                    if (CAN.Global.ECUType == CAN.ECUType.A36 && module.Name == "A36") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.S3000 && module.Name == "S3000") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI5 && module.Name == "MEFI5") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI6 && module.Name == "MEFI6") return module;
+                    if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.A36 && module.Name == "A36") return module;
 
                     // An "S3000" module is skipped only when ECUType compares greater than S3000.
                     // Otherwise none of the later tests match its name, so it reaches the final
                     // else and is returned.
-                    if ((CAN.Global.ECUType > CAN.ECUType.S3000) && module.Name == "S3000") { }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.MEFI5) && module.Name == "MEFI5") { continue; }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.MEFI6) && module.Name == "MEFI6") { continue; }
-                    else if ((CAN.Global.ECUType != CAN.ECUType.A36) && module.Name == "A36") { continue; }
+                    if ((CAN.Global.ECUType > (int)CAN.Global.ECUtypes.S3000) && module.Name == "S3000") { }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI5) && module.Name == "MEFI5") { continue; }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI6) && module.Name == "MEFI6") { continue; }
+                    else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.A36) && module.Name == "A36") { continue; }
                     else return module;
                 }
             }
@@ -236,17 +236,17 @@ namespace SelleZo.J1939.Data
 				if (group.Number == number) {
                     if ((group.Name == "S3000_DM19") || (group.Name == "MEFI_DM19") || (group.Name == "A36_DM19"))
                     {
-                        if (CAN.Global.ECUType == CAN.ECUType.S3000 && group.Name == "S3000_DM19") return group;
-                        if (CAN.Global.ECUType == CAN.ECUType.MEFI5 && group.Name == "MEFI_DM19") return group;
-                        if (CAN.Global.ECUType == CAN.ECUType.MEFI6 && group.Name == "MEFI_DM19") return group;
-                        if (CAN.Global.ECUType == CAN.ECUType.A36 && group.Name == "A36_DM19") return group; 
+                        if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.S3000 && group.Name == "S3000_DM19") return group;
+                        if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI5 && group.Name == "MEFI_DM19") return group;
+                        if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.MEFI6 && group.Name == "MEFI_DM19") return group;
+                        if (CAN.Global.ECUType == (int)CAN.Global.ECUtypes.A36 && group.Name == "A36_DM19") return group; 
 
                         // As in TryFindModule, "S3000_DM19" is skipped only when ECUType compares
                         // greater than S3000. Otherwise it falls through and is returned.
-                        if ((CAN.Global.ECUType > CAN.ECUType.S3000) && group.Name == "S3000_DM19") { }
-                        else if ((CAN.Global.ECUType != CAN.ECUType.MEFI5) && group.Name == "MEFI_DM19") { continue; }
-                        else if ((CAN.Global.ECUType != CAN.ECUType.MEFI6) && group.Name == "MEFI_DM19") { continue; }
-                        else if ((CAN.Global.ECUType != CAN.ECUType.A36) && group.Name == "A36_DM19") { continue; }
+                        if ((CAN.Global.ECUType > (int)CAN.Global.ECUtypes.S3000) && group.Name == "S3000_DM19") { }
+                        else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI5) && group.Name == "MEFI_DM19") { continue; }
+                        else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.MEFI6) && group.Name == "MEFI_DM19") { continue; }
+                        else if ((CAN.Global.ECUType != (int)CAN.Global.ECUtypes.A36) && group.Name == "A36_DM19") { continue; }
                         else return group;
                     }
                     else

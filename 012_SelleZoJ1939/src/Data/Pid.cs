@@ -299,24 +299,24 @@ namespace SelleZo.J1939.Data
 
             // Child elements must appear in exactly this order; the optional ones are only
             // recognised at their position.
-            Name = reader.ReadElementString("Name", ParameterDB.XmlNS);
-            if (reader.IsStartElement("Category", ParameterDB.XmlNS))
-                Category = reader.ReadElementString("Category", ParameterDB.XmlNS);
-            if (reader.IsStartElement("StartBit", ParameterDB.XmlNS))
-                StartBit = Convert.ToByte(reader.ReadElementContentAsInt("StartBit", ParameterDB.XmlNS));
-            if (reader.IsStartElement("BitLength", ParameterDB.XmlNS))
-                BitLength = reader.ReadElementContentAsInt("BitLength", ParameterDB.XmlNS);
-            if (reader.IsStartElement("Gain", ParameterDB.XmlNS))
-                Gain = reader.ReadElementContentAsDecimal("Gain", ParameterDB.XmlNS);
-            if (reader.IsStartElement("Offset", ParameterDB.XmlNS))
-                Offset = reader.ReadElementContentAsDecimal("Offset", ParameterDB.XmlNS);
-            if (reader.IsStartElement("Separator", ParameterDB.XmlNS))
-                Separator = reader.ReadElementContentAsString("Separator", ParameterDB.XmlNS);
-            if (reader.IsStartElement("Unit", ParameterDB.XmlNS))
-                Unit = reader.ReadElementContentAsString("Unit", ParameterDB.XmlNS);
+            Name = reader.ReadElementString("Name", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("Category", ParameterDBSchema.Namespace))
+                Category = reader.ReadElementString("Category", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("StartBit", ParameterDBSchema.Namespace))
+                StartBit = Convert.ToByte(reader.ReadElementContentAsInt("StartBit", ParameterDBSchema.Namespace));
+            if (reader.IsStartElement("BitLength", ParameterDBSchema.Namespace))
+                BitLength = reader.ReadElementContentAsInt("BitLength", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("Gain", ParameterDBSchema.Namespace))
+                Gain = reader.ReadElementContentAsDecimal("Gain", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("Offset", ParameterDBSchema.Namespace))
+                Offset = reader.ReadElementContentAsDecimal("Offset", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("Separator", ParameterDBSchema.Namespace))
+                Separator = reader.ReadElementContentAsString("Separator", ParameterDBSchema.Namespace);
+            if (reader.IsStartElement("Unit", ParameterDBSchema.Namespace))
+                Unit = reader.ReadElementContentAsString("Unit", ParameterDBSchema.Namespace);
 
             // Lookups come last and may repeat; each is added under its raw value.
-            while (reader.IsStartElement("Lookup", ParameterDB.XmlNS))
+            while (reader.IsStartElement("Lookup", ParameterDBSchema.Namespace))
             {
                 PidLookup lookup = new PidLookup();
                 ((IXmlSerializable)lookup).ReadXml(reader);
@@ -405,7 +405,7 @@ namespace SelleZo.J1939.Data
             xs.Add(parameterDBSchema);
             // Named by the XmlSchemaProvider attribute so XmlSerializer can find this type's
             // schema.
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("PidType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("PidType", ParameterDBSchema.Namespace)];
         }
     }
 
@@ -529,7 +529,7 @@ namespace SelleZo.J1939.Data
         {
             XmlSchema parameterDBSchema = ParameterDBSchema.GetSchema();
             xs.Add(parameterDBSchema);
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("PIDrefType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("PIDrefType", ParameterDBSchema.Namespace)];
         }
     }
 
@@ -692,7 +692,7 @@ namespace SelleZo.J1939.Data
         {
             XmlSchema parameterDBSchema = ParameterDBSchema.GetSchema();
             xs.Add(parameterDBSchema);
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("LookupType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("LookupType", ParameterDBSchema.Namespace)];
         }
     }
 
@@ -788,7 +788,7 @@ namespace SelleZo.J1939.Data
 
             reader.ReadStartElement();
 
-            while (reader.IsStartElement("GroupRef", ParameterDB.XmlNS))
+            while (reader.IsStartElement("GroupRef", ParameterDBSchema.Namespace))
             {
                 GroupRef groupRef = new GroupRef();
                 ((IXmlSerializable)groupRef).ReadXml(reader);
@@ -835,7 +835,7 @@ namespace SelleZo.J1939.Data
         {
             XmlSchema parameterDBSchema = ParameterDBSchema.GetSchema();
             xs.Add(parameterDBSchema);
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("ModuleType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("ModuleType", ParameterDBSchema.Namespace)];
         }
 
         #endregion
@@ -873,7 +873,7 @@ namespace SelleZo.J1939.Data
 
             reader.ReadStartElement();
 
-            while (reader.IsStartElement("PIDref", ParameterDB.XmlNS))
+            while (reader.IsStartElement("PIDref", ParameterDBSchema.Namespace))
             {
                 PidRef pidRef = new PidRef();
                 ((IXmlSerializable)pidRef).ReadXml(reader);
@@ -907,7 +907,7 @@ namespace SelleZo.J1939.Data
         {
             XmlSchema parameterDBSchema = ParameterDBSchema.GetSchema();
             xs.Add(parameterDBSchema);
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("RecorderListType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("RecorderListType", ParameterDBSchema.Namespace)];
         }
 
         #endregion
@@ -998,7 +998,7 @@ namespace SelleZo.J1939.Data
         {
             XmlSchema parameterDBSchema = ParameterDBSchema.GetSchema();
             xs.Add(parameterDBSchema);
-            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("GroupRefType", ParameterDB.XmlNS)];
+            return (XmlSchemaComplexType)parameterDBSchema.SchemaTypes[new XmlQualifiedName("GroupRefType", ParameterDBSchema.Namespace)];
         }
     }
 }

@@ -173,7 +173,7 @@ namespace SelleZo.MEFI.FlashLoader {
 
 			// mem moves in steps of 6, so the last block can pass end; CalData must hold enough
 			// bytes for the final block read at j..j+5.
-			while (mem < end) {		
+			while (mem <= end) {		
 				//
 				//	Prepare for sending
 				//
@@ -193,8 +193,8 @@ namespace SelleZo.MEFI.FlashLoader {
 				j = j + 6;
 				AckDNLOAD_6();
 				Global.OutNumber=OutNumber; 
-				// calc percentage done
-				double dPercent = 100.0 - (((double) (end - mem) / (double) (end - start)) * 100.0);
+				// calc percentage done (mem passes end after the last block, which is 100)
+				double dPercent = 100.0 - (((double) (end - Math.Min(mem, end)) / (double) (end - start)) * 100.0);
 				// set bar
 				_progress.SetProgress((int) dPercent); // update progress
 				_progress.SetPrimaryProgress((int) dPercent );
@@ -247,7 +247,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = 0x00;				/*	UNUSED				*/
 			data[6] = 0x00;				/*	UNUSED				*/
 			data[7] = 0x00;				/*	UNUSED				*/
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -288,17 +288,17 @@ namespace SelleZo.MEFI.FlashLoader {
 				throw new Exception(RES.ERR_UNLOCK);
 
 			// Password characters 0..7 are taken in pairs, each pair packed into one byte in
-			// data[2..5]; e.g. "1A" gives 0x1A. Only digits and uppercase A-F are converted; any
-			// other character keeps its raw code and is multiplied into the byte unchanged.
+			// data[2..5]; e.g. "1A" or "1a" gives 0x1A. Only digits and A-F (in either case) are
+			// converted; any other character keeps its raw code and is multiplied into the byte unchanged.
 			for(int i=2;i<6;i++) {				
-				c = Convert.ToByte(PW[2*i-4]);
+				c = Convert.ToByte(Char.ToUpper(PW[2*i-4]));
 				if (c >= 0x30 && c <= '9')
 					c = (byte)(c-0x30);
 				else if (c >= 'A' && c <= 'F')
 					c = (byte)(c-('A'-0x0A));
 				else{/*c is left untouched */};
 				
-				d = Convert.ToByte(PW[2*i-3]);
+				d = Convert.ToByte(Char.ToUpper(PW[2*i-3]));
 				if (d >= 0x30 && d <= '9')
 					d = (byte)(d-0x30);
 				else if (d >= 'A' && d <= 'F')
@@ -309,7 +309,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			}			
 			data[6] = 0x00;				/*	UNUSED				*/
 			data[7] = 0x00;				/*	UNUSED				*/
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -345,7 +345,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = 0x00;				/*	UNUSED				*/
 			data[6] = 0x00;				/*	UNUSED				*/
 			data[7] = 0x00;				/*	UNUSED				*/
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -383,7 +383,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = (byte) (MTA >> 16);	/*	First 2 bytes of MTA		*/
 			data[6] = (byte) (MTA >> 8);	/*	Last 2 bytes of MTA			*/
 			data[7] = unchecked((byte) (MTA % 256));	/*	Last 2 bytes of MTA			*/
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -421,7 +421,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = block[3];
 			data[6] = block[4];
 			data[7] = block[5];
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -458,7 +458,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = block[2];
 			data[6] = block[3];
 			data[7] = block[4];
-			IMessage msg = new Message( (MessageFlags)0, identifier, data);
+			IMessage msg = new SelleZo.CAN.Message( (MessageFlags)0, identifier, data);
 			try {
 				_connection.Channel.Send(msg);
 			} catch {	// want to return 0 if any exception occurs!
@@ -491,7 +491,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			//		0x00 (B6)		= unused
 			//		0x00 (B7)		= unused
 			byte[] data = new byte[8];	/*	8 bytes in length	*/
-			// Extended 29-bit identifier, so the ExtId flag is required on the message below.
+			// Extended 29-bit identifier, so the Extended flag is required on the message below.
 			int identifier = 0x1CEF00FA;	//	Proprietary A, addr 0xFA -> addr 0x00
 			data[0] = 0x22;				//	Init DM1/DM2/DM3
 			data[1] = 0x01;				//	Set the second byte to 0x01
@@ -501,7 +501,7 @@ namespace SelleZo.MEFI.FlashLoader {
 			data[5] = 0x00;
 			data[6] = 0x00;
 			data[7] = 0x00;
-			IMessage msg = new Message( MessageFlags.ExtId, identifier, data );
+			IMessage msg = new SelleZo.CAN.Message( MessageFlags.Extended, identifier, data );
 			try {
 				// Request DM11 and DM3 as well...
 				_connection.RequestPGNFrom( 65235 , 255 ); // DM11

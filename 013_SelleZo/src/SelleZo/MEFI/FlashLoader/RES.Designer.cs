@@ -228,6 +228,11 @@ namespace SelleZo.MEFI.FlashLoader
             get { return ResourceManager.GetString("ERR_OPENMeFIERROR", resourceCulture); }
         }
 
+        internal static string ERR_OPENS3KERROR
+        {
+            get { return ResourceManager.GetString("ERR_OPENS3KERROR", resourceCulture); }
+        }
+
         internal static string ERR_OVERRIDEREQUIRED
         {
             get { return ResourceManager.GetString("ERR_OVERRIDEREQUIRED", resourceCulture); }
