@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 using SelleZo.J1939;
-using SelleZo.S3000.ImageFile;
+using SelleZo.MEFI.FlashLoader;
 
 namespace SelleZo.S3000.FlashLoader
 {
@@ -127,7 +127,7 @@ namespace SelleZo.S3000.FlashLoader
 					
 					// A section that is all 0xFF is skipped whole; no record, address or progress
 					// update is made for it.
-					if (Check_FF(image.Sections[section].Data))
+					if (Check_FF(image.Sections[section].GetData()))
 						continue;
 					
 					// send bootcmd ProgStart  or LastProgStart

@@ -1,3 +1,5 @@
+using SelleZo.MEFI.FlashLoader;
+
 namespace SelleZo.S3000.FlashLoader {
 	partial class S3000FlashWizard {
 		/// <summary>

@@ -8,7 +8,7 @@ using LanmeVia.Controls;
 using SelleZo.CAN;
 using SelleZo.J1939;
 using SelleZo.Utils;
-using SelleZo.S3000.ImageFile;
+using SelleZo.MEFI.FlashLoader;
 using Microsoft.Win32;
 
 namespace SelleZo.S3000.FlashLoader {
