@@ -65,26 +65,26 @@ namespace PIDMonitor.Controls
 			tsc1.Data[7] = 0xFF;
 		}
 
-		[DefaultValue(TSC1ControlMode.NotActive)]
+		[DefaultValue(TSC1ControlMode.Disable)]
 		public TSC1ControlMode ControlMode
 		{
 			get {
 				if(this.switchActive.Value.AsBoolean)
 					return (TSC1ControlMode)(this.comboBoxMode.SelectedIndex + 1);
-				return TSC1ControlMode.NotActive;
+				return TSC1ControlMode.Disable;
 			}
 			set
 			{
 				switch(value)
 				{
-					case TSC1ControlMode.NotActive:
+					case TSC1ControlMode.Disable:
 						this.switchActive.Value.AsBoolean = false;
 						break;
-					case TSC1ControlMode.SpeedControl:
+					case TSC1ControlMode.Speed:
 						this.switchActive.Value.AsBoolean = true;
 						this.comboBoxMode.SelectedIndex = 0;
 						break;
-					case TSC1ControlMode.TorqueControl:
+					case TSC1ControlMode.Torque:
 						this.switchActive.Value.AsBoolean = true;
 						this.comboBoxMode.SelectedIndex = 1;
 						break;

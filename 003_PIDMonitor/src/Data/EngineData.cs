@@ -858,9 +858,9 @@ namespace PIDMonitor.Data
                                         // length check above guarantees there are 14 characters.
                                         string ecuModel = ecuId[3].Substring(9, 5);
                                         if (ecuModel == "MEFI5")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_MEFI5;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.MEFI5;
                                         else if (ecuModel == "MEFI6")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_MEFI6;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.MEFI6;
                                     }
                                     // This test runs after the MEFI model test. A name starting
                                     // with A36B therefore ends up as AFS even if positions 9 to 13
@@ -869,7 +869,7 @@ namespace PIDMonitor.Data
                                     {
                                         if (ecuName.Substring(0, 4) == "A36B")
                                         {
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_AFS;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.A36;
                                             ecuId[4] = string.Empty;
                                         }
                                     }
@@ -887,9 +887,9 @@ namespace PIDMonitor.Data
                                     {
                                         string prefix = softwareID.Substring(0, 3);
                                         if (prefix == "GFI")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_S3000;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.S3000;
                                         else if (prefix == "A36")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_AFS;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.A36;
                                     }
                                 }
                             }
@@ -906,9 +906,9 @@ namespace PIDMonitor.Data
                                     {
                                         string prefix = componentID[0].Substring(0, 3);
                                         if (prefix == "GFI")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_S3000;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.S3000;
                                         else if (prefix == "AFS")
-                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.eEcu.ECU_AFS;
+                                            SelleZo.CAN.Global.ECUType = (int)SelleZo.CAN.Global.ECUtypes.A36;
                                     }
                                 }
                             }
@@ -925,8 +925,8 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[2].Pid.Name == "EngineTorqueNM");
                                 // Newton-metre torque is taken from this group only for S3000 and
                                 // AFS. MEFI families get the engine torque from EngineTorqueData.
-                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000 ||
-                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000 ||
+                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                 {
                                     actualVehicleTorque = e.PidValues[1].ValueAsDouble;
                                     actualEngineTorque = e.PidValues[2].ValueAsDouble;
@@ -942,8 +942,8 @@ namespace PIDMonitor.Data
                                 {
                                     torqueControlMode = e.PidValues[0].ValueAsString;
                                     requestedEngineTorque = e.PidValues[1].ValueAsDouble;
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI5 ||
-                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI5 ||
+                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6)
                                     {
                                         // On MEFI5 and MEFI6 a requested torque reading of exactly
                                         // 130 is shown as 0. Other families keep the value as
@@ -951,8 +951,8 @@ namespace PIDMonitor.Data
                                         if (requestedEngineTorque == 130) requestedEngineTorque = 0;
                                     }
                                     actualEngineTorquePercent = e.PidValues[2].ValueAsDouble;
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI5 ||
-                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI5 ||
+                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6)
                                     {
                                         // Same rule as for the requested torque: on MEFI5 and
                                         // MEFI6 an actual torque percent of exactly 130 is shown
@@ -971,8 +971,8 @@ namespace PIDMonitor.Data
                                     pedalPosition = e.PidValues[3].ValueAsDouble;
                                     // Engine load is taken only for S3000 and AFS. Pedal position
                                     // is taken for every family.
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000 ||
-                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000 ||
+                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                         engineLoad = e.PidValues[4].ValueAsDouble;
                                 }
                             }
@@ -1003,7 +1003,7 @@ namespace PIDMonitor.Data
                                 {
                                     // AFS fuel pressure is taken from GaseousFuelPressure instead,
                                     // so EFLP1 must not overwrite it.
-                                    if (SelleZo.CAN.Global.ECUType != (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                    if (SelleZo.CAN.Global.ECUType != (int)SelleZo.CAN.Global.ECUtypes.A36)
                                         fuelPressure = e.PidValues[0].ValueAsDouble;
                                     oilPressure = e.PidValues[1].ValueAsDouble;
                                 }
@@ -1024,7 +1024,7 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[2].Pid.Name == "IntakeManifoldPressure");
                                 // For AFS only the air temperature is taken here. Manifold
                                 // pressure comes from InletExhaustConditions2.
-                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                 {
                                     airTemp = e.PidValues[1].ValueAsDouble;
                                 }
@@ -1041,7 +1041,7 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[2].Pid.Name == "BatteryPotentialSwitched");
                                 // AFS reports the switched battery potential (slot 2). All other
                                 // families use slot 0.
-                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                     batteryVoltage = e.PidValues[2].ValueAsDouble;
                                 else
                                     batteryVoltage = e.PidValues[0].ValueAsDouble;
@@ -1054,8 +1054,8 @@ namespace PIDMonitor.Data
                                 {
                                     // Desired ignition timing is taken only for S3000 and AFS.
                                     // Actual timing is taken for every family.
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000 ||
-                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000 ||
+                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                         desiredIgnitionAdvance = e.PidValues[0].ValueAsDouble;
                                     actualIngnitionAdvance = e.PidValues[1].ValueAsDouble;
                                 }
@@ -1069,15 +1069,15 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[3].Pid.Name == "AirFlow");
                                 // MEFI5 is excluded entirely. MEFI6 takes bank 2, fuel flow and
                                 // air flow, but not bank 1.
-                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000 ||
-                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6 ||
-                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000 ||
+                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6 ||
+                                    SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                 {
                                     // Bank 1 injection time comes from this group only for S3000
                                     // and AFS. MEFI6 gets it from DaqPacket0 and MEFI5 from
                                     // CanisterPurge.
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000 ||
-                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000 ||
+                                        SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36)
                                         injTimeBank1 = e.PidValues[0].ValueAsDouble;
                                     injTimeBank2 = e.PidValues[1].ValueAsDouble;
                                     fuelFlow = e.PidValues[2].ValueAsDouble;
@@ -1100,7 +1100,7 @@ namespace PIDMonitor.Data
                 // This runs after the identification block, not as an else to it. A message that
                 // has just set the family is therefore handled here too. For example, an A36 ECUID
                 // message is identified above and then trimmed by the AFS ECUID case below.
-                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000) //S3000 
+                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000) //S3000 
                 {
                     switch (e.Group.Name)
                     {
@@ -1198,8 +1198,8 @@ namespace PIDMonitor.Data
                             break;
                     }
                 }
-                else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI5
-                    || SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6)
+                else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI5
+                    || SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6)
                 {
                     switch (e.Group.Name)
                     {
@@ -1239,7 +1239,7 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[1].Pid.Name == "CCPDutyCycle");
                                 // On MEFI5 the first value of this group is used as the bank 1
                                 // injection time.
-                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI5)
+                                if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI5)
                                 {
                                     injTimeBank1 = e.PidValues[0].ValueAsDouble;
                                 }
@@ -1327,7 +1327,7 @@ namespace PIDMonitor.Data
                                     actualFCVDutyCycle = e.PidValues[0].ValueAsDouble;
                                     // On MEFI6 the same value that feeds actualFCVDutyCycle also
                                     // feeds the bank 1 injection time.
-                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6)
+                                    if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6)
                                     {
                                         injTimeBank1 = e.PidValues[0].ValueAsDouble;
                                     }
@@ -1356,7 +1356,7 @@ namespace PIDMonitor.Data
                             break;
                     }
                 }
-                else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS) //A36
+                else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36) //A36
                 {
                     switch (e.Group.Name)
                     {
@@ -1584,7 +1584,7 @@ namespace PIDMonitor.Data
             {
                 // Messages from source address 235 are used only when the selected CAN module is
                 // the ECAP board. Otherwise they are ignored.
-                if (SelleZo.CAN.Global.CanModule == (int)SelleZo.CAN.eModules.ECAPBoard)
+                if (SelleZo.CAN.Global.CanModule == (int)SelleZo.CAN.Global.CANmodules.ECAP)
                 {
                     switch (e.Group.Name)
                     {
@@ -1747,10 +1747,10 @@ namespace PIDMonitor.Data
             validMEFI6 = null != System.ComponentModel.TypeDescriptor.GetProperties(this, new Attribute[] { MEFI6PlottableAttribute.Yes })[valueName];
             validA36 = null != System.ComponentModel.TypeDescriptor.GetProperties(this, new Attribute[] { A36PlottableAttribute.Yes })[valueName];
 
-            if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_S3000) return valid && validS3000;
-            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI5) return valid && validMEFI5;
-            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_MEFI6) return valid && validMEFI6;
-            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.eEcu.ECU_AFS) return valid && validA36;
+            if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.S3000) return valid && validS3000;
+            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI5) return valid && validMEFI5;
+            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.MEFI6) return valid && validMEFI6;
+            else if (SelleZo.CAN.Global.ECUType == (int)SelleZo.CAN.Global.ECUtypes.A36) return valid && validA36;
             else return valid;
         }
 

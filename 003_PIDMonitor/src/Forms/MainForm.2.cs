@@ -55,58 +55,58 @@ namespace PIDMonitor.Forms {
             string modeName = settings.UserSettings.ECUSettings.ECUSelectMethod;
             switch (modeName) {
                 case "Auto":
-                    Global.ECUSelectMode = ECUSelectModeEnum.Auto;
+                    Global.ECUSelectMode = (int)Global.ECUselectModes.Auto;
                     AutoDetectStripMenuItem.Checked = true;
                     ManSelectStripMenuItem.Checked = false;
                     detectECMtimer.Enabled = true;
                     detectECMtimer.Start();
                     break;
                 case "Manual":
-                    Global.ECUSelectMode = ECUSelectModeEnum.Manual;
+                    Global.ECUSelectMode = (int)Global.ECUselectModes.Manual;
                     AutoDetectStripMenuItem.Checked = false;
                     ManSelectStripMenuItem.Checked = true;
                     break;
                 default: // if empty
-                    Global.ECUSelectMode = default(ECUSelectModeEnum);
+                    Global.ECUSelectMode = (int)default(Global.ECUselectModes);
                     AutoDetectStripMenuItem.Checked = true;
                     ManSelectStripMenuItem.Checked = false;
                     break;
             }
 
-            if (Global.ECUSelectMode == ECUSelectModeEnum.Manual) {
+            if (Global.ECUSelectMode == (int)Global.ECUselectModes.Manual) {
                 //ECU type
                 string ECUTypeName = settings.UserSettings.ECUSettings.ECUTypeName;
                 switch (ECUTypeName) {
                     case "S3000":
-                        Global.ECUType = ECUTypeEnum.S3000;
+                        Global.ECUType = (int)Global.ECUtypes.S3000;
                         S3000StripMenuItem.Checked = true;
                         MEFI5StripMenuItem.Checked = false;
                         MEFI6StripMenuItem.Checked = false;
                         A36StripMenuItem.Checked = false;
                         break;
                     case "MEFI 5":
-                        Global.ECUType = ECUTypeEnum.MEFI5;
+                        Global.ECUType = (int)Global.ECUtypes.MEFI5;
                         S3000StripMenuItem.Checked = false;
                         MEFI5StripMenuItem.Checked = true;
                         MEFI6StripMenuItem.Checked = false;
                         A36StripMenuItem.Checked = false;
                         break;
                     case "MEFI 6":
-                        Global.ECUType = ECUTypeEnum.MEFI6;
+                        Global.ECUType = (int)Global.ECUtypes.MEFI6;
                         S3000StripMenuItem.Checked = false;
                         MEFI5StripMenuItem.Checked = false;
                         MEFI6StripMenuItem.Checked = true;
                         A36StripMenuItem.Checked = false;
                         break;
                     case "A36":
-                        Global.ECUType = ECUTypeEnum.A36;
+                        Global.ECUType = (int)Global.ECUtypes.A36;
                         S3000StripMenuItem.Checked = false;
                         MEFI5StripMenuItem.Checked = false;
                         MEFI6StripMenuItem.Checked = false;
                         A36StripMenuItem.Checked = true;
                         break;
                     default: // if empty
-                        Global.ECUType = ECUTypeEnum.Unknown;
+                        Global.ECUType = (int)Global.ECUtypes.Unknown;
                         S3000StripMenuItem.Checked = true;
                         MEFI5StripMenuItem.Checked = false;
                         MEFI6StripMenuItem.Checked = false;
@@ -116,7 +116,7 @@ namespace PIDMonitor.Forms {
             }
             else
             {
-                Global.ECUType = ECUTypeEnum.Unknown;
+                Global.ECUType = (int)Global.ECUtypes.Unknown;
             }
 
             //ui settings
@@ -163,10 +163,10 @@ namespace PIDMonitor.Forms {
 
             //ecu mode
             switch (Global.ECUSelectMode) {
-                case ECUSelectModeEnum.Auto:
+                case (int)Global.ECUselectModes.Auto:
                     settings.UserSettings.ECUSettings.ECUSelectMethod = "Auto";
                     break;
-                case ECUSelectModeEnum.Manual:
+                case (int)Global.ECUselectModes.Manual:
                     settings.UserSettings.ECUSettings.ECUSelectMethod = "Manual";
                     break;
                 default:
@@ -176,16 +176,16 @@ namespace PIDMonitor.Forms {
 
             // ECU type
             switch (Global.ECUType) {
-                case ECUTypeEnum.S3000:
+                case (int)Global.ECUtypes.S3000:
                     settings.UserSettings.ECUSettings.ECUTypeName = "S3000";
                     break;
-                case ECUTypeEnum.MEFI5:
+                case (int)Global.ECUtypes.MEFI5:
                     settings.UserSettings.ECUSettings.ECUTypeName = "MEFI 5";
                     break;
-                case ECUTypeEnum.MEFI6:
+                case (int)Global.ECUtypes.MEFI6:
                     settings.UserSettings.ECUSettings.ECUTypeName = "MEFI 6";
                     break;
-                case ECUTypeEnum.A36:
+                case (int)Global.ECUtypes.A36:
                     settings.UserSettings.ECUSettings.ECUTypeName = "A36";
                     break;
                 default:
@@ -239,7 +239,7 @@ namespace PIDMonitor.Forms {
 			try {
 				if( !connection.IsConnected ) {
 					connection.Connect();
-					if (Global.ECUType == ECUTypeEnum.Unknown) {
+					if (Global.ECUType == (int)Global.ECUtypes.Unknown) {
 						Global.DetectECUPeriod = 15000; //15s
 						detectECMtimer.Start();
 					}
@@ -535,7 +535,7 @@ namespace PIDMonitor.Forms {
 			connection.RequestPGNFrom(65227, 0xFF);
 			listCodes.Items.Clear();
 			//repeated for fail resilience
-			if (Global.ECUType > ECUTypeEnum.S3000) {
+			if (Global.ECUType > (int)Global.ECUtypes.S3000) {
 				connection.RequestPGNFrom(65235, 0xFF);
 				connection.RequestPGNFrom(65226, 0xFF);
 				connection.RequestPGNFrom(65227, 0xFF);
@@ -713,13 +713,13 @@ namespace PIDMonitor.Forms {
 				}
 
 				statusLabelCalVersion.Text = engineData.CalibrationVersion;
-				if (Global.ECUType == ECUTypeEnum.S3000) {
+				if (Global.ECUType == (int)Global.ECUtypes.S3000) {
 					statusLabelCalVersion.Text = engineData.CalibrationVersion;
 					statusLabelECUType.Text = "S3000";
 					statusLabelComponentID.Text = string.Join(" ", engineData.ComponentID ?? new string[] {});
 				}
-				else if (Global.ECUType > ECUTypeEnum.Unknown) {
-					if (Global.ECUType == ECUTypeEnum.A36) {
+				else if (Global.ECUType > (int)Global.ECUtypes.Unknown) {
+					if (Global.ECUType == (int)Global.ECUtypes.A36) {
 						string A36calva = engineData.CalibrationID.ToString();
 						if (A36calva.Length > 9)
 							statusLabelCalVersion.Text = A36calva.Substring(0, 9);
@@ -734,8 +734,8 @@ namespace PIDMonitor.Forms {
 						}
 					}
 					
-					if (Global.ECUType == ECUTypeEnum.MEFI5) statusLabelECUType.Text = "MEFI 5";
-					else if (Global.ECUType == ECUTypeEnum.MEFI6) statusLabelECUType.Text = "MEFI 6";
+					if (Global.ECUType == (int)Global.ECUtypes.MEFI5) statusLabelECUType.Text = "MEFI 5";
+					else if (Global.ECUType == (int)Global.ECUtypes.MEFI6) statusLabelECUType.Text = "MEFI 6";
 					statusLabelComponentID.Text = string.Join(" ", engineData.EcuId ?? new string[] {});
 					
 				}

@@ -4,22 +4,16 @@ using System;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using Iocomp.Instrumentation.WF;
 using Microsoft.Win32;
 using PIDMonitor.Controls;
-using PIDMonitor.Controls.J1587;
 using PIDMonitor.Extensibility;
 using PIDMonitor.Forms;
-using PIDMonitor.Tabs;
 using PIDMonitor.Utils;
 using SelleZo.AFS.FlashLoader;
-using SelleZo.AFS.Settings;
 using SelleZo.CAN;
-using SelleZo.J1587;
 using SelleZo.J1939;
 using SelleZo.Utils;
 using Connection = SelleZo.J1939.Connection;
-using PluginDetectionEventArgs = PIDMonitor.Extensibility.PluginDetectionEventArgs;
 
 #endregion
 
@@ -134,7 +128,7 @@ namespace PIDMonitor.Forms
             if (Global.ECUType < 0)
             {
             }
-            else if (Global.ECUType == (int)ECU_Type.Generic)
+            else if (Global.ECUType == (int)Global.ECUtypes.S3000)
             {
                 // Generic enables the second O2 bank, rear O2, fuel flow, air flow, load, timing,
                 // torque mode, fuel type, torque and the whole second fuel-control group.
@@ -212,7 +206,7 @@ namespace PIDMonitor.Forms
                 displayInjTime2.ForeColor = Color.Black;
                 displayInjTime2.Enabled = true;
             }
-            else if (Global.ECUType == (int)ECU_Type.Foreland)
+            else if (Global.ECUType == (int)Global.ECUtypes.MEFI5)
             {
                 // Foreland greys unavailable readouts with a Gray background and LightGray text
                 // and disables them; only the rear O2 voltage and first BLM stay live among the
@@ -291,7 +285,7 @@ namespace PIDMonitor.Forms
                 displayInjTime2.ForeColor = Color.LightGray;
                 displayInjTime2.Enabled = false;
             }
-            else if (Global.ECUType == (int)ECU_Type.Torlalor)
+            else if (Global.ECUType == (int)Global.ECUtypes.MEFI6)
             {
                 // Torlalor disables the same readouts as Foreland but marks them with Silver and
                 // black text instead of Gray and LightGray.
@@ -365,7 +359,7 @@ namespace PIDMonitor.Forms
                 displayInjTime2.ForeColor = Color.Black;
                 displayInjTime2.Enabled = false;
             }
-            else if (Global.ECUType == (int)ECU_Type.Dalnemex)
+            else if (Global.ECUType == (int)Global.ECUtypes.A36)
             {
                 // Dalnemex enables most readouts but disables the rear O2 voltage, rear O2
                 // correction and both BLM readouts while keeping their enabled colours, so they
@@ -506,13 +500,13 @@ namespace PIDMonitor.Forms
                 ProcedureDelegate d =
                     delegate
                     {
-                        tsc1SenderCtrl.Mode = mode;
+                        tsc1SenderCtrl.ControlMode = mode;
                     };
                 Invoke(d);
             }
             else
             {
-                tsc1SenderCtrl.Mode = mode;
+                tsc1SenderCtrl.ControlMode = mode;
             }
         }
         #endregion

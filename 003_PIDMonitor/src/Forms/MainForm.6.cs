@@ -424,7 +424,7 @@ namespace PIDMonitor.Forms
                 }
                 // Each saved path is loaded and compared by assembly, because the stored path may
                 // differ from the assembly's current location.
-                for (int i = 0; i < settings.LoadedExtensions.Count; ++i)
+                for (int i = settings.LoadedExtensions.Count - 1; i >= 0; --i)
                 {
                     string path = settings.LoadedExtensions[i].Path;
                     Assembly asm = null;

@@ -304,16 +304,16 @@ namespace PIDMonitor.Forms
             // maps to "", which shows only lists whose ModName is empty.
             switch (SelleZo.CAN.Global.ECUType)
             {
-                case SelleZo.CAN.ECU.S3000:
+                case (int)SelleZo.CAN.Global.ECUtypes.S3000:
                     moduleName = "S3000";
                     break;
-                case SelleZo.CAN.ECU.MEFI5:
+                case (int)SelleZo.CAN.Global.ECUtypes.MEFI5:
                     moduleName = "MEFI5";
                     break;
-                case SelleZo.CAN.ECU.MEFI6:
+                case (int)SelleZo.CAN.Global.ECUtypes.MEFI6:
                     moduleName = "MEFI6";
                     break;
-                case SelleZo.CAN.ECU.A36:
+                case (int)SelleZo.CAN.Global.ECUtypes.A36:
                     moduleName = "A36";
                     break;
                 default:

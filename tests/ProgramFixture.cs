@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace PIDMonitor.Tests
+{
+	/// <summary>
+	/// Starts PIDMonitor.exe (its Program.Main) in an application domain of the
+	/// program's folder (bin/, with PIDMonitor.exe.config, the plug-ins and libwinmm.so), with the
+	/// user's data folder (XDG_DATA_HOME) pointed at a fresh folder, and runs the main window on its
+	/// own thread (under Xvfb). Non-capturing lambdas are handed to that domain and run on the
+	/// window's thread. The data folder is set for the whole process: test classes that start the
+	/// program belong to the collection "Program", so that they run one after the other.
+	/// </summary>
+	public sealed class ProgramHost : IDisposable
+	{
+		public readonly string DataFolder;
+		public readonly string ProgramFolder = FindProgramFolder();
+		private readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		private readonly bool ownsDataFolder;
+		private AppDomain domain;
+		private ProgramRunner runner;
+
+		/// <param name="dataFolder">The data folder of an earlier start; null for a fresh one,
+		/// deleted again on Dispose.</param>
+		public ProgramHost(string dataFolder = null)
+		{
+			ownsDataFolder = dataFolder == null;
+			DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "pidmonitor-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(DataFolder);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+
+			AppDomainSetup setup = new AppDomainSetup();
+			setup.ApplicationBase = ProgramFolder;
+			setup.ConfigurationFile = Path.Combine(ProgramFolder, "PIDMonitor.exe.config");
+			domain = AppDomain.CreateDomain("PIDMonitor", null, setup);
+			runner = (ProgramRunner)domain.CreateInstanceFromAndUnwrap(
+				typeof(ProgramRunner).Assembly.Location, typeof(ProgramRunner).FullName);
+			try
+			{
+				runner.Start();
+			}
+			catch
+			{
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+				if (ownsDataFolder)
+					Directory.Delete(DataFolder, true);
+				throw;
+			}
+		}
+
+		/// <summary>The user's settings folder of the program, as AppPaths names it.</summary>
+		public string SettingsFolder
+		{
+			get { return Path.Combine(DataFolder, "SelleZo", "PIDMonitor", "1.0"); }
+		}
+
+		public T OnWindow<T>(Func<Form, T> read)
+		{
+			return runner.OnWindow(read);
+		}
+
+		/// <summary>Closes the main window the user's way and waits for Program.Main to return.</summary>
+		public void Close()
+		{
+			runner.Close();
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				if (runner != null)
+					runner.Close();
+				runner = null;
+				AppDomain.Unload(domain);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+				if (ownsDataFolder)
+					Directory.Delete(DataFolder, true);
+			}
+		}
+
+		private static string FindProgramFolder()
+		{
+			for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+			{
+				string bin = Path.Combine(d.FullName, "bin");
+				if (File.Exists(Path.Combine(bin, "PIDMonitor.exe")))
+					return bin;
+			}
+			throw new FileNotFoundException("bin/PIDMonitor.exe not found above " + AppDomain.CurrentDomain.BaseDirectory);
+		}
+
+		/// <summary>Runs in the program's domain.</summary>
+		public sealed class ProgramRunner : MarshalByRefObject
+		{
+			private Thread thread;
+			private Exception failure;
+
+			public void Start()
+			{
+				string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PIDMonitor.exe");
+				thread = new Thread(() =>
+				{
+					try { AppDomain.CurrentDomain.ExecuteAssembly(exe); }
+					catch (Exception ex) { failure = ex; }
+				});
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.IsBackground = true;
+				thread.Start();
+
+				DateTime until = DateTime.Now.AddSeconds(60);
+				while (DateTime.Now < until && thread.IsAlive)
+				{
+					Form form = MainForm;
+					try
+					{
+						// Runs on the window's thread once its message loop turns, that is after the
+						// window's Load (before its handle exists, Invoke would run it right here).
+						if (form != null && form.IsHandleCreated
+							&& (bool)form.Invoke(new Func<bool>(() => Thread.CurrentThread == thread && form.Visible)))
+							return;
+					}
+					catch (InvalidOperationException) { }
+					Thread.Sleep(100);
+				}
+				throw new Exception("The main window did not open. " + (failure != null ? failure.ToString() : "Open windows: "
+					+ string.Join(" | ", Application.OpenForms.Cast<Form>().Select(f => f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text))))));
+			}
+
+			private static Form MainForm
+			{
+				get { return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().FullName == "PIDMonitor.Forms.MainForm"); }
+			}
+
+			public T OnWindow<T>(Func<Form, T> read)
+			{
+				Form form = MainForm;
+				return (T)form.Invoke(new Func<T>(() => read(form)));
+			}
+
+			public void Close()
+			{
+				Form form = MainForm;
+				if (form != null)
+					form.Invoke(new Action(form.Close));
+				if (!thread.Join(30000))
+					throw new Exception("Program.Main did not return after the main window closed.");
+			}
+
+			public override object InitializeLifetimeService()
+			{
+				return null;
+			}
+		}
+	}
+}
