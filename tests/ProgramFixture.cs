@@ -19,18 +19,28 @@ namespace PIDMonitor.Tests
 		public readonly string DataFolder;
 		public readonly string ProgramFolder = FindProgramFolder();
 		private readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 		private readonly bool ownsDataFolder;
 		private AppDomain domain;
 		private ProgramRunner runner;
 
 		/// <param name="dataFolder">The data folder of an earlier start; null for a fresh one,
 		/// deleted again on Dispose.</param>
-		public ProgramHost(string dataFolder = null)
+		/// <param name="userSettings">Sections of userSettings written to the user's user.config
+		/// before the start, e.g. OnBus.</param>
+		public ProgramHost(string dataFolder = null, string userSettings = null)
 		{
 			ownsDataFolder = dataFolder == null;
 			DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "pidmonitor-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(DataFolder);
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(DataFolder, "roaming"));
+			if (userSettings != null)
+			{
+				Directory.CreateDirectory(SettingsFolder);
+				File.WriteAllText(Path.Combine(SettingsFolder, "user.config"),
+					"<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><userSettings>" + userSettings + "</userSettings></configuration>");
+			}
 
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = ProgramFolder;
@@ -45,10 +55,18 @@ namespace PIDMonitor.Tests
 			catch
 			{
 				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 				if (ownsDataFolder)
 					Directory.Delete(DataFolder, true);
 				throw;
 			}
+		}
+
+		/// <summary>Settings > Connection on virtual channel 0 (Kvaser "0"), and the controller type.</summary>
+		public static string OnBus(string ecuType = "S3000", string ecuSelectMode = "Manual")
+		{
+			return "<canSettings deviceName=\"Kvaser\" channelName=\"0\" /><ecuSettings ecuType=\"" + ecuType
+				+ "\" ecuSelectMode=\"" + ecuSelectMode + "\" />";
 		}
 
 		/// <summary>The user's settings folder of the program, as AppPaths names it.</summary>
@@ -60,6 +78,12 @@ namespace PIDMonitor.Tests
 		public T OnWindow<T>(Func<Form, T> read)
 		{
 			return runner.OnWindow(read);
+		}
+
+		/// <summary>As OnWindow, with a serializable argument handed to the program's domain.</summary>
+		public T OnWindow<A, T>(A arg, Func<Form, A, T> run)
+		{
+			return runner.OnWindow(arg, run);
 		}
 
 		/// <summary>Closes the main window the user's way and waits for Program.Main to return.</summary>
@@ -80,6 +104,7 @@ namespace PIDMonitor.Tests
 			finally
 			{
 				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 				if (ownsDataFolder)
 					Directory.Delete(DataFolder, true);
 			}
@@ -142,6 +167,12 @@ namespace PIDMonitor.Tests
 			{
 				Form form = MainForm;
 				return (T)form.Invoke(new Func<T>(() => read(form)));
+			}
+
+			public T OnWindow<A, T>(A arg, Func<Form, A, T> run)
+			{
+				Form form = MainForm;
+				return (T)form.Invoke(new Func<T>(() => run(form, arg)));
 			}
 
 			public void Close()
