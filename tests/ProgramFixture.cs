@@ -43,7 +43,7 @@ namespace PIDMonitor.Tests
 			}
 
 			AppDomainSetup setup = new AppDomainSetup();
-			setup.ApplicationBase = ProgramFolder;
+			setup.ApplicationBase = ProgramFolder + Path.DirectorySeparatorChar;
 			setup.ConfigurationFile = Path.Combine(ProgramFolder, "PIDMonitor.exe.config");
 			domain = AppDomain.CreateDomain("PIDMonitor", null, setup);
 			runner = (ProgramRunner)domain.CreateInstanceFromAndUnwrap(

@@ -51,7 +51,7 @@ namespace PIDMonitor.MailslotServer
 			Guid SetupMonitorGuid = new Guid("{c344fe7e-a1f9-484f-80f3-fde5dec7424b}");
 			CommandID SetupMonitorCommandID = new CommandID(SetupMonitorGuid, 0x1);
 			_menuCommand = new PIDMonitorMenuCommand(OnStartCommand,
-				SetupMonitorCommandID, PIDMonitorMenu.Files, "Start Mailslot Server");
+				SetupMonitorCommandID, PIDMonitorMenu.File, "Start Mailslot Server");
 			_menuCommandSvc.AddCommand(_menuCommand);
 
 			_menuCommand.Invoke();
@@ -95,7 +95,7 @@ namespace PIDMonitor.MailslotServer
 					case "activate":
 						if (cmdString.Length == 2)
 						{
-							TSC1ControlMode mode = TSC1ControlMode.None;
+							TSC1ControlMode mode = TSC1ControlMode.Disable;
 							switch (cmdString[1].ToLower())
 							{
 								case "speed":
@@ -107,14 +107,14 @@ namespace PIDMonitor.MailslotServer
 									break;
 
 								case "limit":
-									mode = TSC1ControlMode.Limit;
+									mode = TSC1ControlMode.SpeedTorqueLimit;
 									break;
 
 								default:
 									_ui.ShowError("Invalid control mode in Start command");
 									break;
 							}
-							if (mode != TSC1ControlMode.None)
+							if (mode != TSC1ControlMode.Disable)
 							{
 								_menuCommandSvc.GlobalInvoke(PIDMonitorStandardCommands.Connect);
 							}
@@ -129,7 +129,7 @@ namespace PIDMonitor.MailslotServer
 					case "stop":
 						if (cmdString.Length == 1)
 						{
-							_tsc1.SetTSC1Mode(TSC1ControlMode.None);
+							_tsc1.SetTSC1Mode(TSC1ControlMode.Disable);
 						}
 						else
 						{
@@ -249,6 +249,8 @@ namespace PIDMonitor.MailslotServer
 		{
 			Decoder decoder = Encoding.ASCII.GetDecoder();
 
+			// A message with no text after the 4-byte header carries no command.
+			if (e.Data.Length <= 4) return;
 
 			ushort _MessageId = (ushort)((e.Data[0] << 0) | (e.Data[1] << 8));
 			ushort _Timeout = (ushort)((e.Data[2] << 0) | (e.Data[3] << 8));

@@ -24,9 +24,10 @@ namespace PIDMonitor.Diagnostics
 			InitializeComponent();
 
             this.database = database;
-			// InitializeComponent already set DataMember to "Diagnostics". Only the source is
-			// swapped here, so the passed DiagnosticInfo must contain a table with that name.
-			dataGrid.DataSource = database;
+			// The source is swapped with its member "Diagnostics" in one call, so the passed
+			// DiagnosticInfo must contain a table with that name. (Mono's DataGrid drops the
+			// DataMember and the table style's columns when DataSource alone is set.)
+			dataGrid.SetDataBinding(database, "Diagnostics");
 		}
 
 		private void OnClickClose(object sender, System.EventArgs e)
