@@ -122,7 +122,7 @@ namespace PIDMonitor.Controls
             w.WriteLine("<tr><th>P-code</th><th>SPN</th><th>FMI</th><th>Count</th><th>Name</th><th>Description</th></tr>");
             foreach (TroubleCodeDisplay code in codes)
                 w.WriteLine("<tr><td>{0}</td><td>{1}</td><td>{2}</td><td>{3}</td><td>{4}</td><td>{5}</td></tr>",
-                    Encode(code.Pcode), code.SPN, code.FMI, code.Occurrence, Encode(code.Name), Encode(code.Description));
+                    Encode(code.pcode), code.SPN, code.FMI, code.Occurrence, Encode(code.Name), Encode(code.Description));
             w.WriteLine("</table>");
         }
 

@@ -302,7 +302,7 @@ namespace PIDMonitor.Controls
                 else
                 {
 
-                    foreach (object o in listCodes1.Items)
+                    foreach (object o in new System.Collections.ArrayList(listCodes1.Items))
                     {
                         ListViewItem lvi = (ListViewItem)o;
                         TroubleCodeDisplay tcd = (TroubleCodeDisplay)lvi.Tag;
@@ -339,7 +339,7 @@ namespace PIDMonitor.Controls
                 else
                 {
 
-                    foreach (object o in listCodes2.Items)
+                    foreach (object o in new System.Collections.ArrayList(listCodes2.Items))
                     {
                         ListViewItem lvi = (ListViewItem)o;
                         TroubleCodeDisplay tcd = (TroubleCodeDisplay)lvi.Tag;
