@@ -178,10 +178,23 @@ namespace PIDMonitor.Tests
 			public void Close()
 			{
 				Form form = MainForm;
+				System.Collections.IEnumerable extensions = null;
 				if (form != null)
+				{
+					extensions = (System.Collections.IEnumerable)form.Invoke(new Func<object>(() =>
+					{
+						object service = ((IServiceProvider)form).GetService(form.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
+						return service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null);
+					}));
 					form.Invoke(new Action(form.Close));
+				}
 				if (!thread.Join(30000))
 					throw new Exception("Program.Main did not return after the main window closed.");
+				// The program's process would end here, releasing what its plug-ins hold (the
+				// mailslot); this domain lives on, so the plug-ins are disposed instead.
+				if (extensions != null)
+					foreach (IDisposable extension in extensions.OfType<IDisposable>())
+						extension.Dispose();
 			}
 
 			public override object InitializeLifetimeService()

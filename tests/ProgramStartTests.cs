@@ -36,12 +36,13 @@ namespace PIDMonitor.Tests
 			{
 				string[] pages = program.OnWindow(f => Field<System.Windows.Forms.TabControl>(f, "mainTabControl").TabPages
 					.Cast<TabPage>().Select(p => p.Text + (p.Controls.Count > 0 ? "=" + p.Controls[0].GetType().Name : "")).ToArray());
-				Assert.Equal(5, pages.Length);
+				Assert.Equal(6, pages.Length);
 				Assert.StartsWith("Monitor=", pages[0]);
 				Assert.EndsWith("=ModulePIDListCtrl", pages[1]);
 				Assert.Equal("Diagnostics=DiagnosticsControl", pages[2]);
 				Assert.Equal("TSC1=TSC1Sender", pages[3]);
-				Assert.StartsWith("About=", pages[4]);
+				Assert.Equal("Plot=Plot", pages[4]);
+				Assert.StartsWith("About=", pages[5]);
 
 				string[] extensions = program.OnWindow(f =>
 				{
@@ -49,18 +50,23 @@ namespace PIDMonitor.Tests
 					System.Collections.ICollection loaded = (System.Collections.ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null);
 					return loaded.Cast<object>().Select(e => e.GetType().FullName).ToArray();
 				});
-				Assert.Equal(new[] { "PIDMonitor.ModulePIDList.ModulePIDListExtender" }, extensions);
+				Assert.Equal(new[] { "PIDMonitor.ModulePIDList.ModulePIDListExtender", "PIDMonitor.EditDiagnostics.DiagDBEditor",
+					"PIDMonitor.MailslotServer.TSC1MaislotExtender", "PIDMonitor.PlotTab.PlotTabExtender",
+					"PIDMonitor.FlashS3000.S3000FlashExtender", "PIDMonitor.ReadAFSCalibration.ReadAFSCalibrationExtender" }, extensions);
 
 				string[] menus = program.OnWindow(f => Field<MenuStrip>(f, "menuBar").Items.Cast<ToolStripMenuItem>()
 					.Select(m => m.Text.Replace("&", "") + ": " + Items(m.DropDownItems)).ToArray());
 				Assert.Equal(new[] {
-					"File: Exit",
+					"File: Edit S3000 Diagnostic Information, Edit MEFI5 Diagnostic Information, Edit MEFI6 Diagnostic Information, "
+						+ "Edit A36 Diagnostic Information, Start Mailslot Server, -, Exit",
 					"Connection: Connect, Disconnect, Record, Pause",
 					"View: Toolbar, Status Bar, -, Default Size",
 					"Settings: Connection..., Recorder...",
 					"ECU Type: Auto Detect, Manual Select, S3000, MEFI 5, MEFI 6, A36",
-					"Tools: Load Extension..., -, Configure Extensions..." }, menus);
-				Assert.Equal("Connect, Disconnect, Record, Pause, Connection Settings",
+					"Tools: Configure Plot..., Flash S3000..., Read AFS Calibration..., -, Load Extension..., -, Configure Extensions..." }, menus);
+				Assert.Equal("Connect, Disconnect, Record, Pause, Connection Settings, Flash S3000..., Read AFS Calibration..., "
+					+ "Edit S3000 Diagnostic Information, Edit MEFI5 Diagnostic Information, Edit MEFI6 Diagnostic Information, "
+					+ "Edit A36 Diagnostic Information, Configure Plot...",
 					program.OnWindow(f => Items(Field<ToolStrip>(f, "toolBar").Items)));
 				Assert.Equal("Version " + AssemblyName.GetAssemblyName(Path.Combine(program.ProgramFolder, "PIDMonitor.exe")).Version,
 					program.OnWindow(f => Field<Label>(f, "labelVersion").Text));
@@ -69,7 +75,7 @@ namespace PIDMonitor.Tests
 				program.OnWindow(f =>
 				{
 					Field<ToolStripMenuItem>(f, "viewToolbarMenuItem").PerformClick();
-					Field<System.Windows.Forms.TabControl>(f, "mainTabControl").SelectedIndex = 4;
+					Field<System.Windows.Forms.TabControl>(f, "mainTabControl").SelectedIndex = 5;
 					return 0;
 				});
 				program.Close();
@@ -78,7 +84,7 @@ namespace PIDMonitor.Tests
 				userConfig.Load(Path.Combine(program.SettingsFolder, "user.config"));
 				XmlElement ui = (XmlElement)userConfig.SelectSingleNode("/configuration/userSettings/userInterfaceSettings");
 				Assert.Equal("false", ui.GetAttribute("showToolbar"), ignoreCase: true);
-				Assert.Equal("4", ui.GetAttribute("selectedTab"));
+				Assert.Equal("5", ui.GetAttribute("selectedTab"));
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace PIDMonitor.Tests
 			return dm19;
 		}
 
-		sealed class S3000 : IDisposable
+		internal sealed class S3000 : IDisposable
 		{
 			readonly int h;
 			readonly Thread thread;
@@ -219,7 +219,7 @@ namespace PIDMonitor.Tests
 		/// An image of two sections (with runs of 0xFF inside) and one blank section, written and
 		/// read back with SelleZo.S3000 like the wizard does.
 		/// </summary>
-		static S3KImage Image(double engineSize)
+		internal static S3KImage Image(double engineSize)
 		{
 			Random rnd = new Random(5);
 			Func<int, byte[]> data = n => Enumerable.Range(0, n).Select(i => (i / 6) % 9 == 4 ? (byte)0xFF : (byte)rnd.Next(255)).ToArray();

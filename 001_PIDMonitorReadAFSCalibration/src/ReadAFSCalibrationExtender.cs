@@ -63,7 +63,7 @@ namespace PIDMonitor.ReadAFSCalibration
 
             _menuCommand = new PIDMonitorMenuCommand(new EventHandler(OnReadCalibrationAFS), 
                 cmdId,
-                PIDMonitorMenu.Service,
+                PIDMonitorMenu.Tools,
                 Properties.Resources.IDS_READCALAFS,
                 iconBmp,
                 Color.Transparent,
@@ -107,10 +107,10 @@ namespace PIDMonitor.ReadAFSCalibration
             finally
             {
                 // Reconnects only when the monitor was connected at the start; it runs after
-                // errors too, and calls Connect on the channel itself, not on _connection.
+                // errors too.
                 if (isConnected == true)
                 {
-                    channel.Connect();
+                    _connection.Connect();
                 }
             }
             _menuCommand.Checked = false;

@@ -191,14 +191,19 @@ namespace LanmeVia.Controls
 		}
 
 		/// <summary>
-		/// BeforeSwitchPages, then the old page's BeforeDeactivatePage (Cancel keeps the old page),
-		/// then the new page's ActivatePage.
+		/// BeforeSwitchPages (raised again for each page a handler moves the switch to, so that one
+		/// skipped page may lead to another), then the old page's BeforeDeactivatePage (Cancel keeps
+		/// the old page), then the new page's ActivatePage.
 		/// </summary>
 		private void SwitchPages( int oldIndex, int newIndex )
 		{
 			BeforeSwitchPagesEventArgs e = new BeforeSwitchPagesEventArgs( oldIndex, newIndex );
-			if( BeforeSwitchPages != null )
-				BeforeSwitchPages( this, e );
+			do
+			{
+				newIndex = e.NewIndex;
+				if( BeforeSwitchPages != null )
+					BeforeSwitchPages( this, e );
+			} while( e.NewIndex != newIndex && e.NewIndex >= 0 && e.NewIndex < pages.Count );
 			newIndex = e.NewIndex;
 			if( newIndex < 0 || newIndex >= pages.Count )
 				return;
