@@ -165,7 +165,13 @@ namespace PIDMonitor.Tests
 					program.OnWindow(f => { Field<Button>(f, "btnCodeDetails").PerformClick(); return 0; });
 					foreach (string name in new[] { "report.xml", "report.html" })
 					{
-						program.OnWindow(Path.Combine(folder, name), (f, file) => { Field<SaveFileDialog>(Field<Control>(f, "diagnosticsControl"), "saveDialog").FileName = file; return 0; });
+						program.OnWindow(Path.Combine(folder, name), (f, file) =>
+						{
+							SaveFileDialog dialog = Field<SaveFileDialog>(Field<Control>(f, "diagnosticsControl"), "saveDialog");
+							dialog.FileName = file;
+							dialog.OverwritePrompt = false;
+							return 0;
+						});
 						Click(program, "btnSaveDiagnostics");
 						Assert.Equal("Save As", CloseDialog(program));
 					}

@@ -98,11 +98,17 @@ namespace PIDMonitor.Tests
 			{
 				if (runner != null)
 					runner.Close();
-				runner = null;
-				AppDomain.Unload(domain);
 			}
 			finally
 			{
+				runner = null;
+				try
+				{
+					AppDomain.Unload(domain);
+				}
+				catch (CannotUnloadAppDomainException)
+				{
+				}
 				Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 				if (ownsDataFolder)
@@ -166,13 +172,24 @@ namespace PIDMonitor.Tests
 			public T OnWindow<T>(Func<Form, T> read)
 			{
 				Form form = MainForm;
-				return (T)form.Invoke(new Func<T>(() => read(form)));
+				return Run(form, new Func<T>(() => read(form)));
 			}
 
 			public T OnWindow<A, T>(A arg, Func<Form, A, T> run)
 			{
 				Form form = MainForm;
-				return (T)form.Invoke(new Func<T>(() => run(form, arg)));
+				return Run(form, new Func<T>(() => run(form, arg)));
+			}
+
+			/// <summary>Runs on the window's thread; a window that doesn't answer (a dialog left
+			/// open) fails the test instead of holding the run.</summary>
+			private static T Run<T>(Form form, Func<T> call)
+			{
+				IAsyncResult result = form.BeginInvoke(call);
+				if (!result.AsyncWaitHandle.WaitOne(60000))
+					throw new TimeoutException("The main window did not answer within 60 s. Open windows: "
+						+ string.Join(" | ", Application.OpenForms.Cast<Form>().Select(f => f.Text)));
+				return (T)form.EndInvoke(result);
 			}
 
 			public void Close()
@@ -181,12 +198,12 @@ namespace PIDMonitor.Tests
 				System.Collections.IEnumerable extensions = null;
 				if (form != null)
 				{
-					extensions = (System.Collections.IEnumerable)form.Invoke(new Func<object>(() =>
+					extensions = (System.Collections.IEnumerable)Run(form, new Func<object>(() =>
 					{
 						object service = ((IServiceProvider)form).GetService(form.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
 						return service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null);
 					}));
-					form.Invoke(new Action(form.Close));
+					form.BeginInvoke(new Action(form.Close));
 				}
 				if (!thread.Join(30000))
 					throw new Exception("Program.Main did not return after the main window closed.");
