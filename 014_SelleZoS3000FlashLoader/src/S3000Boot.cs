@@ -7,7 +7,7 @@ namespace SelleZo.S3000.FlashLoader
 {
     /// <summary>
     /// Contains all the information from the S3000Boot.ROM file and allows for it to be used to flash the ECU.
-    /// The file is read like MEFIBoot's: a "BOOT" header with the number of stages, then each stage as a
+    /// The file has MEFIBoot's format: a "BOOT" header with the number of stages, then each stage as a
     /// 12-byte header (load address, length, load method; little-endian) followed by its data.
     /// </summary>
     public class S3000Boot
@@ -32,34 +32,28 @@ namespace SelleZo.S3000.FlashLoader
         {
             try
             {
-                uint id = ReadUInt32(fileData, 0);
-                uint stageCount = ReadUInt32(fileData, 4);
-                if (id != 0x544F4F42u || stageCount != 2)
+                // The same file format as MEFIBoot's, read with its header structs.
+                MEFIBoot.BootFileHeader fh = MEFIBoot.BootFileHeader.FromBytes(fileData);
+                if (fh.NumberOfStages != 2)
                     throw new Exception(RES.ERR_FLASH_INVALIDBOOT);
 
-                _stages = new S3000BootStage[stageCount];
-                int offset = 8;
-                for (int i = 0; i < stageCount; i++)
+                _stages = new S3000BootStage[fh.NumberOfStages];
+                uint offset = MEFIBoot.BootFileHeader.HeaderByteLength;
+                for (int i = 0; i < fh.NumberOfStages; i++)
                 {
-                    int address = (int)ReadUInt32(fileData, offset);
-                    byte[] stageData = new byte[ReadUInt32(fileData, offset + 4)];
-                    BootLoadMethod method = (BootLoadMethod)ReadUInt32(fileData, offset + 8);
-                    offset += 12;
+                    MEFIBoot.BootFileSectionHeader sh = MEFIBoot.BootFileSectionHeader.FromBytes(fileData, offset);
+                    offset += MEFIBoot.BootFileSectionHeader.HeaderByteLength;
 
-                    Array.Copy(fileData, offset, stageData, 0, stageData.Length);
-                    _stages[i] = new S3000BootStage(address, stageData, method);
-                    offset += stageData.Length;
+                    byte[] stageData = new byte[sh.BootLength];
+                    Array.Copy(fileData, (int)offset, stageData, 0, stageData.Length);
+                    _stages[i] = new S3000BootStage((int)sh.LoadAddress, stageData, (BootLoadMethod)sh.LoadMethod);
+                    offset += sh.BootLength;
                 }
             }
             catch (Exception ex)
             {
                 throw new Exception(RES.ERR_FLASH_INVALIDBOOT, ex);
             }
-        }
-
-        private static uint ReadUInt32(byte[] data, int offset)
-        {
-            return (uint)((data[offset]) | (data[offset + 1] << 8) | (data[offset + 2] << 16) | (data[offset + 3] << 24));
         }
 
         /// <summary>
