@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using PIDMonitor.Diagnostics;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -18,16 +19,6 @@ namespace PIDMonitor.Tests
 	[Collection("Program")]
 	public class DiagnosticsTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
-		static object Get(object owner, string property)
-		{
-			return owner.GetType().GetProperty(property).GetValue(owner, null);
-		}
-
 		static byte[] Dtc(int spn, int fmi, int count)
 		{
 			return new byte[] { (byte)spn, (byte)(spn >> 8), (byte)(((spn >> 16) << 5) | fmi), (byte)count };

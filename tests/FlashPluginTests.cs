@@ -10,6 +10,7 @@ using SelleZo.J1939;
 using SelleZo.S3000;
 using SelleZo.Utils;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -58,11 +59,6 @@ namespace PIDMonitor.Tests
 				show();
 			}
 			return end;
-		}
-
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		[Fact]

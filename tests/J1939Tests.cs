@@ -9,6 +9,7 @@ using SelleZo.CAN;
 using SelleZo.J1939;
 using SelleZo.J1939.Data;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -255,11 +256,6 @@ namespace PIDMonitor.Tests
                 Assert.Equal(50.0, Get(group, "Coolant"));
                 Assert.Equal(15.0, Get(group, "OilTemp"));
             }
-        }
-
-        static object Get(object o, string property)
-        {
-            return o.GetType().GetProperty(property).GetValue(o, null);
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using SelleZo.CAN;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -19,16 +20,6 @@ namespace PIDMonitor.Tests
 	[Collection("Program")]
 	public class MonitorTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
-		static object Get(object owner, string property)
-		{
-			return owner.GetType().GetProperty(property).GetValue(owner);
-		}
-
 		/// <summary>Engine data value, gauge pointer 0 and status text, read on the window's thread.</summary>
 		static string Read(Form f, string value, string gauge)
 		{

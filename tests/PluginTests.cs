@@ -11,6 +11,7 @@ using canlibCLSNET;
 using PIDMonitor.Diagnostics;
 using SelleZo.J1939;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -22,11 +23,6 @@ namespace PIDMonitor.Tests
 	[Collection("Program")]
 	public class PluginTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		static string[] Texts(ToolStripItemCollection items)
 		{
 			return items.Cast<ToolStripItem>().Select(i => i.Text.Replace("&", "")).ToArray();

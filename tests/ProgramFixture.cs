@@ -6,6 +6,20 @@ using System.Windows.Forms;
 
 namespace PIDMonitor.Tests
 {
+	/// <summary>Private fields and properties of the program's objects, read by reflection.</summary>
+	public static class Members
+	{
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+		}
+
+		public static object Get(object owner, string property)
+		{
+			return owner.GetType().GetProperty(property).GetValue(owner, null);
+		}
+	}
+
 	/// <summary>
 	/// Starts PIDMonitor.exe (its Program.Main) in an application domain of the
 	/// program's folder (bin/, with PIDMonitor.exe.config, the plug-ins and libwinmm.so), with the

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using PIDMonitor.Diagnostics;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -18,11 +19,6 @@ namespace PIDMonitor.Tests
 	[Collection("Program")]
 	public class ProgramStartTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		static string Items(ToolStripItemCollection items)
 		{
 			return string.Join(", ", items.Cast<ToolStripItem>().Where(i => i.Available)

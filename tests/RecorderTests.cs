@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using static PIDMonitor.Tests.Members;
 
 namespace PIDMonitor.Tests
 {
@@ -18,11 +19,6 @@ namespace PIDMonitor.Tests
 	[Collection("Program")]
 	public class RecorderTests
 	{
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-		}
-
 		static Form Open(string name)
 		{
 			return Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == name || x.Text == name);
