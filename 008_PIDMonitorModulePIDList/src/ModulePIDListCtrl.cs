@@ -267,9 +267,9 @@ namespace PIDMonitor.ModulePIDList
 
 						// These two PIDs are skipped for the named modules. Their rows are built
 						// but never added.
-						if (mod.Name == "MEFI5" && grp.Name == "CanisterPurge" && pid.Name == "CPPDutyCycle")
+						if (mod.Name == "MEFI5" && grp.Name == "CanisterPurge" && pid.Name == "CCPDutyCycle")
 						{
-							// CPPDutyCycle is present in the data, but it shouldn't be there for 'MEFI5'
+							// CCPDutyCycle is present in the data, but it shouldn't be there for 'MEFI5'
 						}
 						else if (mod.Name == "MEFI6" && grp.Name == "CanisterPurge" && pid.Name == "FCVDutyCycle")
 						{
