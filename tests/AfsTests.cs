@@ -140,7 +140,8 @@ namespace PIDMonitor.Tests
 
 		/// <summary>
 		/// Plays the A36 for one erase: answers the DM14 request with DM15 proceed, then with
-		/// the given status (4 completed, 5 failed). Returns the requests it saw.
+		/// the given status (4 completed, 5 failed). Returns the requests it saw. (The completed
+		/// erase is tested through the program, DiagnosticsTests.)
 		/// </summary>
 		static Task<byte[][]> A36(int h, byte status)
 		{
@@ -192,15 +193,6 @@ namespace PIDMonitor.Tests
 				Canlib.canClose(h);
 				return e;
 			}
-		}
-
-		[Fact]
-		public void ResetEE_AsksTheA36ToErase_AndClosesWhenItHasErased()
-		{
-			byte[][] seen;
-			Assert.Null(ResetEE(4, out seen));
-			Assert.Equal(0, (seen[0][1] >> 1) & 0x0F);      // erase, direct pointer
-			Assert.Equal(4, (seen[1][1] >> 1) & 0x07);      // operation completed
 		}
 
 		[Fact]

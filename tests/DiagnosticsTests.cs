@@ -188,6 +188,37 @@ namespace PIDMonitor.Tests
 		}
 
 		[Fact]
+		public void ResetEEPROMErasesTheA36AndClosesTheAccess_WhileTheA36KeepsAnsweringDM1()
+		{
+			using (BusNode node = new BusNode())
+			using (ProgramHost program = new ProgramHost(null, ProgramHost.OnBus("A36", "Manual")))
+			{
+				// DM1 by BAM at each request; the erase answered proceed, busy, completed, 0.5 s apart
+				node.Answer = (n, f) =>
+				{
+					if (f.Pgn == 0xEA00 && (f.Data[0] | f.Data[1] << 8 | f.Data[2] << 16) == 65226)
+						n.SendPGN(65226, 0, ThreeActive);
+					else if (f.Pgn == 0xD900 && (f.Data[1] & 0x1E) == 0)
+						System.Threading.Tasks.Task.Run(() =>
+						{
+							foreach (byte status in new byte[] { 0, 1, 4 })
+							{
+								Thread.Sleep(500);
+								n.SendPGN(0xD800, 0, new byte[] { 0, (byte)(status << 1 | 1), 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, f.Source);
+							}
+						});
+				};
+				program.OnWindow(f => { Field<ToolStripMenuItem>(f, "connectionConnectMenuItem").PerformClick(); Field<Button>(f, "btnCodeDetails").PerformClick(); return 0; });
+				Assert.Equal(3, Rows(program, "listCodes1", 3).Length);
+				Click(program, "btnResetEEPROM");
+				BusNode.Frame? closing = node.Wait(f => f.Pgn == 0xD900 && (f.Data[1] & 0x1E) == 4 << 1, 10000);
+				Assert.Null(CloseDialog(program));
+				Assert.NotNull(node.Wait(f => f.Pgn == 0xD900 && (f.Data[1] & 0x1E) == 0));
+				Assert.NotNull(closing);
+			}
+		}
+
+		[Fact]
 		public void SavingWithNoCodesSaysSoAndWritesNoFile()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "diagreport-" + Guid.NewGuid().ToString("N") + ".xml");

@@ -1,4 +1,7 @@
 using System;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
 using SelleZo.J1939;
 using SelleZo.J1939.Data;
 
@@ -30,7 +33,19 @@ namespace SelleZo.AFS.FlashLoader {
                 maProcessor = new MemoryAccessProcessor(conn);
                 connection.RegisterFilter(this);
             }
-            maProcessor.Erase(CalEEAddress, CalEELength);
+            // The answers come through the connection's receive path, which waits on the window's
+            // thread whenever it updates the window: erase on another thread and keep the window's
+            // messages turning meanwhile.
+            Exception error = null;
+            Thread eraser = new Thread(delegate() {
+                try { maProcessor.Erase(CalEEAddress, CalEELength); }
+                catch (Exception ex) { error = ex; }
+            });
+            eraser.Start();
+            while (!eraser.Join(10))
+                Application.DoEvents();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         bool IPGNFilter.FilterPGN(IConnection conn, IPGN pgn) {
