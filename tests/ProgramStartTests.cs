@@ -84,6 +84,52 @@ namespace PIDMonitor.Tests
 			}
 		}
 
+		/// <summary>Shows a dialog of the program's as its menu does, with the window's services.</summary>
+		static Form Dialog(Form f, string type)
+		{
+			Form dialog = (Form)Activator.CreateInstance(f.GetType().Assembly.GetType("PIDMonitor.Forms." + type));
+			dialog.Site = f.Site;
+			dialog.Show(f);
+			return dialog;
+		}
+
+		/// <summary>The Pids checked in Settings > Recorder... and the plug-ins loaded.</summary>
+		static string Choices(Form f)
+		{
+			Form recorder = Dialog(f, "RecordingConfigForm");
+			string pids = string.Join(",", Field<ListView>(recorder, "listRecordedPIDs").CheckedItems.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+			recorder.Close();
+			object service = ((IServiceProvider)f).GetService(f.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
+			return pids + " " + ((System.Collections.ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null)).Count;
+		}
+
+		[Fact]
+		public void TheChosenRecordedPidsAndAPlugInLeftOutLastOverLaterStartsThatDontTouchThem()
+		{
+			using (ProgramHost first = new ProgramHost(null, ProgramHost.OnBus()))
+			{
+				first.OnWindow(f =>
+				{
+					Form recorder = Dialog(f, "RecordingConfigForm");
+					foreach (ListViewItem item in Field<ListView>(recorder, "listRecordedPIDs").Items)
+						item.Checked = item.SubItems[1].Text == "EngineSpeed" || item.SubItems[1].Text == "EngineCoolantTemp";
+					((Button)recorder.AcceptButton).PerformClick();
+					recorder.Close();
+					Form extensions = Dialog(f, "ExtensionConfigForm");
+					foreach (ListViewItem item in Field<ListView>(extensions, "extensionListView").Items)
+						item.Checked = item.SubItems[2].Text != "PIDMonitor.MailslotServer";
+					extensions.Close();
+					return 0;
+				});
+				Assert.Equal("EngineSpeed,EngineCoolantTemp 6", first.OnWindow(Choices));
+				first.Close();
+				using (ProgramHost second = new ProgramHost(first.DataFolder))
+					second.Close();
+				using (ProgramHost third = new ProgramHost(first.DataFolder))
+					Assert.Equal("EngineSpeed,EngineCoolantTemp 5", third.OnWindow(Choices));
+			}
+		}
+
 		[Fact]
 		public void FirstStartWritesTheUsersDiagnosticsDatabasesAndTheNextStartReadsTheEditedGenericOne()
 		{

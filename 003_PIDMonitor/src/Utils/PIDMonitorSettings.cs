@@ -31,9 +31,12 @@ namespace PIDMonitor.Utils
 
       public void Save()
       {
-         // Writes every section that was changed through GetConfiguration since it was opened,
-         // including groups created on demand by the properties below.
-         GetConfiguration().Save();
+         // Writes the user's sections whole, so that unchanged collection items and removals
+         // last (a save of only what changed drops them under Mono). The application's sections
+         // belong in the exe config, not in user.config: they are left out.
+         foreach (string name in new System.Collections.ArrayList(AppSettings.Sections.Keys))
+            AppSettings.Sections.Remove(name);
+         GetConfiguration().Save(ConfigurationSaveMode.Full);
       }
 
 
