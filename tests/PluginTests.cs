@@ -28,12 +28,6 @@ namespace PIDMonitor.Tests
 			return items.Cast<ToolStripItem>().Select(i => i.Text.Replace("&", "")).ToArray();
 		}
 
-		static object[] Extensions(Form f)
-		{
-			object service = ((IServiceProvider)f).GetService(f.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
-			return ((ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null)).Cast<object>().ToArray();
-		}
-
 		static object Extension(Form f, string typeName)
 		{
 			return Extensions(f).First(e => e.GetType().Name == typeName);
@@ -109,9 +103,7 @@ namespace PIDMonitor.Tests
 					// Configure Extensions: check the mailslot server and the plot tab to preload them.
 					program.OnWindow(f =>
 					{
-						Form dialog = (Form)Activator.CreateInstance(f.GetType().Assembly.GetType("PIDMonitor.Forms.ExtensionConfigForm"));
-						dialog.Site = f.Site;
-						dialog.Show(f);
+						Form dialog = Dialog(f, "ExtensionConfigForm");
 						foreach (ListViewItem item in Field<ListView>(dialog, "extensionListView").Items)
 							if (item.SubItems[2].Text == "PIDMonitor.MailslotServer" || item.SubItems[2].Text == "PIDMonitor.PlotTab")
 								item.Checked = true;

@@ -18,6 +18,22 @@ namespace PIDMonitor.Tests
 		{
 			return owner.GetType().GetProperty(property).GetValue(owner, null);
 		}
+
+		/// <summary>The plug-ins loaded by the program's extension service.</summary>
+		public static object[] Extensions(Form f)
+		{
+			object service = ((IServiceProvider)f).GetService(f.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
+			return ((System.Collections.ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null)).Cast<object>().ToArray();
+		}
+
+		/// <summary>Shows a dialog of the program's as its menu does, with the window's services.</summary>
+		public static Form Dialog(Form f, string type)
+		{
+			Form dialog = (Form)Activator.CreateInstance(f.GetType().Assembly.GetType("PIDMonitor.Forms." + type));
+			dialog.Site = f.Site;
+			dialog.Show(f);
+			return dialog;
+		}
 	}
 
 	/// <summary>
@@ -212,11 +228,7 @@ namespace PIDMonitor.Tests
 				System.Collections.IEnumerable extensions = null;
 				if (form != null)
 				{
-					extensions = (System.Collections.IEnumerable)Run(form, new Func<object>(() =>
-					{
-						object service = ((IServiceProvider)form).GetService(form.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
-						return service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null);
-					}));
+					extensions = Run(form, new Func<object[]>(() => Members.Extensions(form)));
 					form.BeginInvoke(new Action(form.Close));
 				}
 				if (!thread.Join(30000))

@@ -40,12 +40,7 @@ namespace PIDMonitor.Tests
 				Assert.Equal("Plot=Plot", pages[4]);
 				Assert.StartsWith("About=", pages[5]);
 
-				string[] extensions = program.OnWindow(f =>
-				{
-					object service = ((IServiceProvider)f).GetService(f.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
-					System.Collections.ICollection loaded = (System.Collections.ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null);
-					return loaded.Cast<object>().Select(e => e.GetType().FullName).ToArray();
-				});
+				string[] extensions = program.OnWindow(f => Extensions(f).Select(e => e.GetType().FullName).ToArray());
 				Assert.Equal(new[] { "PIDMonitor.ModulePIDList.ModulePIDListExtender", "PIDMonitor.EditDiagnostics.DiagDBEditor",
 					"PIDMonitor.MailslotServer.TSC1MaislotExtender", "PIDMonitor.PlotTab.PlotTabExtender",
 					"PIDMonitor.FlashS3000.S3000FlashExtender", "PIDMonitor.ReadAFSCalibration.ReadAFSCalibrationExtender" }, extensions);
@@ -84,23 +79,13 @@ namespace PIDMonitor.Tests
 			}
 		}
 
-		/// <summary>Shows a dialog of the program's as its menu does, with the window's services.</summary>
-		static Form Dialog(Form f, string type)
-		{
-			Form dialog = (Form)Activator.CreateInstance(f.GetType().Assembly.GetType("PIDMonitor.Forms." + type));
-			dialog.Site = f.Site;
-			dialog.Show(f);
-			return dialog;
-		}
-
 		/// <summary>The Pids checked in Settings > Recorder... and the plug-ins loaded.</summary>
 		static string Choices(Form f)
 		{
 			Form recorder = Dialog(f, "RecordingConfigForm");
 			string pids = string.Join(",", Field<ListView>(recorder, "listRecordedPIDs").CheckedItems.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 			recorder.Close();
-			object service = ((IServiceProvider)f).GetService(f.GetType().Assembly.GetType("PIDMonitor.Utils.IExtensionService"));
-			return pids + " " + ((System.Collections.ICollection)service.GetType().GetMethod("GetLoadedExtensions").Invoke(service, null)).Count;
+			return pids + " " + Extensions(f).Length;
 		}
 
 		[Fact]
