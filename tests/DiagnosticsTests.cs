@@ -165,6 +165,9 @@ namespace PIDMonitor.Tests
 						});
 						Click(program, "btnSaveDiagnostics");
 						Assert.Equal("Save As", CloseDialog(program));
+						// the save reads the dialog's name after it closes: the next name waits for this file
+						for (int i = 0; i < 100 && !File.Exists(Path.Combine(folder, name)); i++)
+							Thread.Sleep(100);
 					}
 					Thread.Sleep(500);
 				}
