@@ -166,6 +166,15 @@ namespace PIDMonitor.Tests
 						});
 					}
 					Assert.Equal("Speed 1200", sender);
+
+					// the File menu follows the running server, and its item stops it
+					Assert.Equal("Stop Mailslot Server / Start Mailslot Server", program.OnWindow(f =>
+					{
+						ToolStripItem item = Field<ToolStripMenuItem>(f, "fileMenuItem").DropDownItems.Cast<ToolStripItem>().First(i => i.Text.EndsWith("Mailslot Server"));
+						string running = item.Text;
+						item.PerformClick();
+						return running + " / " + item.Text;
+					}));
 				}
 			}
 			finally

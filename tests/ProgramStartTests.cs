@@ -49,7 +49,7 @@ namespace PIDMonitor.Tests
 					.Select(m => m.Text.Replace("&", "") + ": " + Items(m.DropDownItems)).ToArray());
 				Assert.Equal(new[] {
 					"File: Edit S3000 Diagnostic Information, Edit MEFI5 Diagnostic Information, Edit MEFI6 Diagnostic Information, "
-						+ "Edit A36 Diagnostic Information, Start Mailslot Server, -, Exit",
+						+ "Edit A36 Diagnostic Information, Stop Mailslot Server, -, Exit",
 					"Connection: Connect, Disconnect, Record, Pause",
 					"View: Toolbar, Status Bar, -, Default Size",
 					"Settings: Connection..., Recorder...",

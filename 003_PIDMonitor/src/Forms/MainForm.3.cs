@@ -573,6 +573,9 @@ namespace PIDMonitor.Forms
                     if (e.Command is PIDMonitorMenuCommand)
                     {
                         AddMenuCommandItem((PIDMonitorMenuCommand)e.Command);
+                        // Mono's MenuCommandService does not hand a command's CommandChanged on
+                        // as MenuCommandsChanged, so the form follows the command itself.
+                        e.Command.CommandChanged += delegate(object command, EventArgs args) { ChangeMenuCommandItem((PIDMonitorMenuCommand)command); };
                     }
                     break;
 
