@@ -94,6 +94,23 @@ namespace PIDMonitor.Tests
 				});
 				Assert.Equal(new byte[] { 0xF5, 0xE0, 0x2E, 125, 0xFF, 0xFF, 0xFF, 0xFF }, Frames(node).Last().Data);
 
+				// The user types 2000 rpm (16000 = 0x3E80) into the edit box; the plug-in's 1500
+				// then replaces it, though the track bar stood at 1500 before the edit.
+				program.OnWindow(f =>
+				{
+					TextBox edit = (TextBox)Field(Field(f, "tsc1SenderCtrl"), "editSpeedSetpoint");
+					edit.Text = "2000";
+					edit.GetType().GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit, new object[] { new KeyPressEventArgs('\r') });
+					return 0;
+				});
+				Assert.Equal(new byte[] { 0xF5, 0x80, 0x3E }, Frames(node).Last().Data.Take(3).ToArray());
+				program.OnWindow(f =>
+				{
+					((ITSC1SenderService)((IServiceProvider)f).GetService(typeof(ITSC1SenderService))).SetTSC1SpeedSetpoint(1500);
+					return 0;
+				});
+				Assert.Equal(new byte[] { 0xF5, 0xE0, 0x2E }, Frames(node).Last().Data.Take(3).ToArray());
+
 				// Out of the control's range: the setter refuses it and the frames keep 1500 rpm.
 				string refused = program.OnWindow(f =>
 				{

@@ -204,13 +204,19 @@ namespace PIDMonitor.Controls
 		private void OnSetpointsChanged()
 		{
 			// Each write is guarded by a comparison, so a control whose ValueChanged handler calls
-			// back here stops once the values agree instead of re-firing. The track bars are not
-			// updated here.
+			// back here stops once the values agree instead of re-firing. The track bars are
+			// updated here as well.
+			if(this.trackBarSpeedSetpoint.Value != speedSetpoint)
+				this.trackBarSpeedSetpoint.Value = speedSetpoint;
+
 			if(this.editSpeedSetpoint.Value != speedSetpoint)
 				this.editSpeedSetpoint.Value = speedSetpoint;
 
 			if(this.gaugeEngineSpeed.Pointers[0].Value.AsInteger != speedSetpoint)
 				this.gaugeEngineSpeed.Pointers[0].Value.AsInteger = speedSetpoint;
+
+			if(this.trackBarTorqueSetpoint.Value != torqueSetpoint)
+				this.trackBarTorqueSetpoint.Value = torqueSetpoint;
 
 			if(this.editTorqueSetpoint.Value != torqueSetpoint)
 				this.editTorqueSetpoint.Value = torqueSetpoint;
