@@ -1348,7 +1348,7 @@ namespace PIDMonitor.Data
                                 System.Diagnostics.Debug.Assert(e.PidValues[5].Pid.Name == "FuelPressure");
                                 System.Diagnostics.Debug.Assert(e.PidValues[7].Pid.Name == "FuelTemperature");
                                 {
-                                    fuelType = e.PidValues[3].ValueAsString;
+                                    fuelType = dualFuelMode = e.PidValues[3].ValueAsString;
                                     fuelPress = e.PidValues[5].ValueAsDouble;
                                     fuelTemp = e.PidValues[7].ValueAsDouble;
                                 }
