@@ -142,6 +142,9 @@ namespace PIDMonitor.Tests
 					StopWithoutSaving(program);
 					throw;
 				}
+				// The user's culture writes a decimal comma; the file keeps one column a value. (Each
+				// call on the window runs in its caller's culture, so the program's default is set.)
+				program.OnWindow(f => { CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE"); return 0; });
 				SaveRecordingAs(program, ClickModal(program, "connectionRecordMenuItem"), file);
 				Assert.Equal("Connected to ECU", Status(program));
 

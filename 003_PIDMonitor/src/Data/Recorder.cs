@@ -381,9 +381,20 @@ namespace PIDMonitor.Data
     {
       // Overwrites an existing file; the using block disposes the writer even if writing throws.
       StreamWriter w = new StreamWriter(fileName, false, enc);
+      // Numbers are written with a period, so a culture with a decimal comma does not split
+      // them over two columns.
+      System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
       using (w)
       {
-         SaveTo(w);
+         try
+         {
+            SaveTo(w);
+         }
+         finally
+         {
+            Thread.CurrentThread.CurrentCulture = culture;
+         }
       } // end using
     } // end SaveTo()
 
