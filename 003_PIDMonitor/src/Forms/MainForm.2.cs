@@ -726,7 +726,7 @@ namespace PIDMonitor.Forms {
 						statusLabelECUType.Text = "A36B";
 					}
 					else if( engineData.CalibrationVersion.Length > 0 ) {
-						for( int i = 0; i < 16; i++ ) {
+						for( int i = 0; i < 16 && i < engineData.CalibrationVersion.Length; i++ ) {
 							if( engineData.CalibrationVersion[i] == (char)0 ) {
 								statusLabelCalVersion.Text = engineData.CalibrationVersion.Substring( 0, i );
 								break;
