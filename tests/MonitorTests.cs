@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using PIDMonitor.Diagnostics;
 using SelleZo.CAN;
 using Xunit;
 using static PIDMonitor.Tests.Members;
@@ -135,6 +136,8 @@ namespace PIDMonitor.Tests
 				Assert.Equal((int)Global.ECUselectModes.Manual, program.OnWindow(f => Global.ECUSelectMode));
 				Assert.Contains("MEFI 6", program.OnWindow(f => Pages(f)));
 				Assert.True(program.OnWindow(f => Connected(f)));
+				// The trouble code names are the detected type's: MEFI 6 calls SPN 102 FMI 4 what A36 calls "TMAP Voltage Low".
+				Assert.Equal("MAP Voltage Low", program.OnWindow(f => DiagnosticInfo.Default.Diagnostics.FindBySPNFMI(102, 4)["FaultName"]));
 			}
 		}
 

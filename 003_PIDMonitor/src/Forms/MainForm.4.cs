@@ -424,6 +424,8 @@ namespace PIDMonitor.Forms
                 {
                     ECUtypeChangedUpdate();
 
+                    ReloadDiagnosticsDB();
+
                     // The timeout is restored here as well, so the next auto detect starts again
                     // from 15000.
                     Global.DetectECUPeriod = 15000;  //restore timeout value
