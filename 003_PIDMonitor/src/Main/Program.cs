@@ -203,7 +203,8 @@ namespace PIDMonitor.Main
                 // DiagnosticInfo.Default holds at that point.
                 try
                 {
-                    // Save default DB as custum database for the user
+                    // Save default DB as custum database for the user, keeping any file of theirs
+                    if (!File.Exists(AppPaths.DiagnosticsDatabasePath))
                     using (StreamWriter writer = new StreamWriter(AppPaths.DiagnosticsDatabasePath))
                     {
                         using (XmlTextWriter dbFile = new XmlTextWriter(writer))
