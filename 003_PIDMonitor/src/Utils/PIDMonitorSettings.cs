@@ -252,7 +252,7 @@ namespace PIDMonitor.Utils
 
       public void Remove(ExtensionConfigElement elmt)
       {
-         BaseRemove(elmt);
+         BaseRemove(elmt.Path);
       }
 
       public void RemoveAt(int index) 
