@@ -105,10 +105,9 @@ namespace SelleZo.CAN
             }
             catch (Exception ex)
             {
-                // A failed send disconnects the inner channel but keeps m_ChannelObj, so
-                // IsConnected then reports false and the outer Disconnect returns early without
-                // unhooking or disposing it.
-                m_ChannelObj.Disconnect();
+                // A failed send disconnects, unhooks and disposes the inner channel and clears
+                // m_ChannelObj, so IsConnected then reports false and a later Connect opens anew.
+                ((IChannel)this).Disconnect();
                 throw ex;
             }
         }
