@@ -158,6 +158,33 @@ namespace PIDMonitor.Tests
 		}
 
 		[Fact]
+		public void SettingsConnectionOpensOnTheSavedChannelAndOKKeepsIt()
+		{
+			using (ProgramHost program = new ProgramHost(null, ProgramHost.OnBus("S3000", "Manual")))
+			{
+				program.OnWindow(f => Click(f, "settingsConnectionMenuItem"));
+				string shown = null;
+				Until(() => (shown = program.OnWindow(f =>
+				{
+					Form chooser = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "CANChooserInternal");
+					if (chooser == null)
+						return null;
+					ListBox channels = Field<ListBox>(Field<Control>(chooser, "channelChooser"), "lbChannels");
+					Button ok = Field<Button>(chooser, "btnOK");
+					string text = channels.SelectedIndex + " " + ok.Enabled;
+					if (ok.Enabled)
+						ok.PerformClick();
+					else
+						chooser.Close();
+					return text;
+				})) != null);
+				Assert.Equal("0 True", shown);
+				Until(() => program.OnWindow(f => Application.OpenForms.Count) == 1);
+				Assert.Equal("Kvaser 0", program.OnWindow(f => Get(Field<object>(f, "channelManager"), "Device") + " " + Get(Field<object>(f, "channelManager"), "Channel")));
+			}
+		}
+
+		[Fact]
 		public void SelectingA36ChangesTheTypeItsModuleTabAndTheSavedSetting()
 		{
 			using (ProgramHost program = new ProgramHost(null, ProgramHost.OnBus("S3000", "Manual")))

@@ -264,7 +264,12 @@ namespace SelleZo.CAN
                     {
                         for (int i = 0; i < device.Channels.Count; i++)
                         {
-                            lbChannels.SelectedIndex = -1;
+                            ChannelInfo channel = lbChannels.Items[i] as ChannelInfo;
+                            if (channel != null && object.Equals(channel.ChannelName, currentChannel.ChannelName))
+                            {
+                                lbChannels.SelectedIndex = i;
+                                break;
+                            }
                         }
                     }
                 }
