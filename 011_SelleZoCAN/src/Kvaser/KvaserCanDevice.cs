@@ -189,6 +189,7 @@ namespace SelleZo.CAN.Kvaser
                     {
                         System.Windows.Forms.MessageBox.Show("Could not find CAN dongle. Check CAN Dongle Connection, Exit Application and Start Spectrum.");
                         this._handle = -1;
+                        IException.ThrowFrom(Result.DeviceNotFound);
                     }
                    
                     // Only the rate constant is passed to canSetBusParams. TSEG1, TSEG2, SJW and
@@ -239,9 +240,12 @@ namespace SelleZo.CAN.Kvaser
                             // Gives the receive thread one wait period to notice _receiveActive
                             // before Abort. ReceiveThreadMain catches ThreadAbortException, so
                             // Join returns cleanly.
-                            System.Threading.Thread.Sleep(100);
-                            this._receiveThread.Abort();
-                            this._receiveThread.Join();
+                            if (this._receiveThread != Thread.CurrentThread)
+                            {
+                                System.Threading.Thread.Sleep(100);
+                                this._receiveThread.Abort();
+                                this._receiveThread.Join();
+                            }
                             _receiveThread = null;
                         }
                     }
@@ -388,10 +392,11 @@ namespace SelleZo.CAN.Kvaser
                                 CheckResult(stat);
                                 break;
 
-                            // Other statuses fall through, and the frame below is still built and
-                            // raised from whatever canRead left in canMsg.
+                            // Other statuses are thrown, and no frame is built from what canRead
+                            // left in canMsg.
                             default:
-                                break;
+                                CheckResult(stat);
+                                return;
                         }
 
 
@@ -450,6 +455,10 @@ namespace SelleZo.CAN.Kvaser
                     }
                 }
                 catch (ThreadAbortException) { ;}
+                catch (Exception ex)
+                {
+                    this.Fire_OnError(ex.Message);
+                }
             }
 
             /// <summary>Sends a message to the driver.</summary>
