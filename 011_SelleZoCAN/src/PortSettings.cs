@@ -144,7 +144,8 @@ namespace SelleZo.CAN
 
         public override string ToString()
         {
-            return TypeDescriptor.GetConverter(this).ConvertToString(this);
+            return string.Format("BitRate={0}, TSEG1={1}, TSEG2={2}, SJW={3}, Samples={4}",
+                bitRate, tseg1, tseg2, sjw, samples);
         }
 
         /// <summary>
