@@ -69,13 +69,14 @@ namespace SelleZo.J1939.Data
 
         private void OnReceiveGroupData(object src, ReceiveDataEventArgs e)
         {
-            // A null Pid (the deserialization constructor leaves it null) throws here if group
-            // data arrives.
-            if (e.Source == m_module && e.Group == m_pid.ParentGroup)
+            // A null Pid (the deserialization constructor leaves it null) matches no group
+            // data.
+            Pid pid = Pid;
+            if (pid != null && e.Source == m_module && e.Group == pid.ParentGroup)
             {
                 foreach (PidValue pidValue in e.PidValues)
                 {
-                    if (pidValue.Pid == m_pid)
+                    if (pidValue.Pid == pid)
                     {
                         OnValueChanged(pidValue.Value);
                     }
