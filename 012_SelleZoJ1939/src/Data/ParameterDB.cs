@@ -337,11 +337,11 @@ namespace SelleZo.J1939.Data
 
 			// Lock access to this object while we stuff the new groups into it
 			lock (this) {
-				// Groups and Modules are emptied before parsing, but RecorderPids is not. Each
-				// load appends recorder lists to those already held. If parsing fails after this
-				// point, the object keeps only what was read before the error.
+				// Groups, Modules and RecorderPids are emptied before parsing. If parsing fails
+				// after this point, the object keeps only what was read before the error.
 				Groups.Clear();
 				Modules.Clear();
+				RecorderPids.Clear();
 
 				// Get an XML Reader
 				XmlReaderSettings settings = new XmlReaderSettings();
@@ -469,7 +469,9 @@ namespace SelleZo.J1939.Data
 		/// <param name="output">Stream to use</param>
 		/// <param name="encoding">Encoding to use.</param>
 		public void WriteXml(Stream output, Encoding encoding) {
-			WriteXml(new XmlTextWriter(output, encoding));
+			XmlTextWriter xmlTextWriter = new XmlTextWriter(output, encoding);
+			WriteXml(xmlTextWriter);
+			xmlTextWriter.Flush();
 		}
 
 		/// <summary>
