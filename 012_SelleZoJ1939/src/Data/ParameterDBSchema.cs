@@ -253,9 +253,8 @@ namespace SelleZo.J1939.Data {
 				xsct.Attributes.Add(xsa);
 				xsa = new XmlSchemaAttribute();
 				xsa.Name = "Pid";
-				// This attribute is an ID and not an IDREF, so it must be unique and does not
-				// reference a Pid's Name.
-				xsa.SchemaTypeName = new XmlQualifiedName("ID", "http://www.w3.org/2001/XMLSchema");
+				// IDREF means validation requires that a Pid with this Name exists.
+				xsa.SchemaTypeName = new XmlQualifiedName("IDREF", "http://www.w3.org/2001/XMLSchema");
 				xsa.Use = XmlSchemaUse.Required;
 				xsct.Attributes.Add(xsa);
    			xs.Items.Add(xsct);
