@@ -374,8 +374,8 @@ namespace SelleZo.J1939.Data
                 // omit Gain and Offset if they are the default values
                 if (Gain != 1 || Offset != 0)
                 {
-                    writer.WriteElementString("Gain", gain.ToString());
-                    writer.WriteElementString("Offset", offset.ToString());
+                    writer.WriteElementString("Gain", XmlConvert.ToString(gain));
+                    writer.WriteElementString("Offset", XmlConvert.ToString(offset));
                 }
             }
 
@@ -786,6 +786,12 @@ namespace SelleZo.J1939.Data
 
             Icon = reader.GetAttribute("Icon");
 
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
+
             reader.ReadStartElement();
 
             while (reader.IsStartElement("GroupRef", ParameterDBSchema.Namespace))
@@ -870,6 +876,12 @@ namespace SelleZo.J1939.Data
             ModName = reader.GetAttribute("ModName");
             if (ModName == null)
                 throw new Exception("<RecorderList> requires a Module Name attribute.");
+
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
 
             reader.ReadStartElement();
 
