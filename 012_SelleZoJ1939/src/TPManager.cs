@@ -191,7 +191,7 @@ namespace SelleZo.J1939
                 else if (outConnQueue.Contains(conn))
                 { // this connect failed to establish, so no connections were in progress
                     // and there are no connections in progress
-                    outConnQueue.Contains(conn);
+                    outConnQueue.Remove(conn);
                 } 
 
             }
