@@ -670,6 +670,20 @@ namespace SelleZo.MEFI.FlashLoader
                 // Open a connection based on the selected CAN channel.
                 try
                 {
+                    // Release a connection opened on an earlier visit to this page.
+                    if ((this._connection != null) && !this._connectionSet)
+                    {
+                        if (this._connection.IsConnected)
+                        {
+                            this._connection.Disconnect();
+                        }
+                        IDisposable previous = this._connection as IDisposable;
+                        if (previous != null)
+                        {
+                            previous.Dispose();
+                        }
+                        this._connection = null;
+                    }
                     // Flag the connection as needing to be disposed of.
                     this._connectionSet = false;
                     this._connection = new SelleZo.J1939.Connection();
@@ -684,6 +698,12 @@ namespace SelleZo.MEFI.FlashLoader
                 }
                 catch (Exception ex)
                 {
+                    IDisposable failed = this._connection as IDisposable;
+                    if (failed != null)
+                    {
+                        failed.Dispose();
+                    }
+                    this._connection = null;
                     MessageBoxErrorReporter mbe = new MessageBoxErrorReporter();
                     mbe.ReportError(RES.ERR_OPENCONNECTION, ex);
                     e.Cancel = true;
