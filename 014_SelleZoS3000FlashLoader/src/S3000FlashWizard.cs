@@ -536,6 +536,12 @@ namespace SelleZo.S3000.FlashLoader {
 
 				try {
 					// connect
+					if (this._connection != null && this._connectionSet == false) {
+						if (this._connection.IsConnected) this._connection.Disconnect();
+						IDisposable previous = this._connection as IDisposable;
+						if (previous != null) previous.Dispose();
+						this._connection = null;
+					}
 					this._connectionSet = false;
 					// A connection built here belongs to the wizard. The ownership flags are reset
 					// so CompleteFlash will both disconnect and dispose it.
@@ -545,6 +551,9 @@ namespace SelleZo.S3000.FlashLoader {
 					this._connectionPreConnected = false;
 					this._connection.Connect();
 				} catch (Exception ex) {
+					IDisposable failed = this._connection as IDisposable;
+					if (failed != null) failed.Dispose();
+					this._connection = null;
 					MessageBoxErrorReporter errReporter = new MessageBoxErrorReporter();
 					errReporter.ReportError(RES.ERR_OPENCONNECTION, ex);
 					e.Cancel = true;
