@@ -41,6 +41,7 @@ namespace SelleZo.S3000
                 // ssssssssssss
                 if (sec.Address < testSec.Address && maxAddress < testMaxAddress)
                     throw new Exception("Overlapping section already existed in section list.");
+                throw new Exception("Overlapping section already existed in section list.");
             }
 
             base.Add(sec);
@@ -59,7 +60,7 @@ namespace SelleZo.S3000
                     delta = (int)mem.Position;
                 }
 
-                if (delta < 0 || (delta + sec.Length > mem.Position)) continue;
+                if (delta < 0 || (delta < mem.Position)) continue;
                 
                 // Align to defined position.
                 mem.Write(new byte[delta - mem.Position], 0, delta - (int)mem.Position);
