@@ -128,6 +128,7 @@ namespace SelleZo.Utils
 						if (m_enabled)
 						{
 							m_timerThread = new Thread(new ThreadStart(ThreadJob));
+							m_timerThread.IsBackground = true;
 							m_timerThread.Priority = m_prio;
 							m_timerThread.Start();
 						}
@@ -148,6 +149,15 @@ namespace SelleZo.Utils
 		#endregion
 
 		#region Methods...
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Enabled = false;
+			}
+			base.Dispose(disposing);
+		}
 
 		private void ThreadJob()
 		{
