@@ -17,7 +17,7 @@ namespace PIDMonitor.Tests
 		}
 
 		[Fact]
-		public void ReadsDataInTwoSegmentsAtTheirAddresses()
+		public void ReadsDataInEachSegmentAtItsAddress_AlsoFrom0x80000000()
 		{
 			byte[] low = Enumerable.Range(0, 32).Select(i => (byte)i).ToArray();
 			byte[] high = Enumerable.Range(0, 16).Select(i => (byte)(0xA0 + i)).ToArray();
@@ -27,16 +27,20 @@ namespace PIDMonitor.Tests
 				Record(0, 0x1010, low.Skip(16).ToArray()),
 				Record(4, 0, new byte[] { 0x00, 0x01 }),
 				Record(0, 0x0200, high),
+				Record(4, 0, new byte[] { 0x80, 0x00 }),
+				Record(0, 0x0010, high),
 				":00000001FF" });
 
 			var hex = new HexFile();
 			hex.ReadFile(file);
 
-			Assert.Equal(2, hex.Sections.Count);
-			Assert.Equal(0x1000, hex.Sections[0].BaseAddress);
-			Assert.Equal(low, hex.Sections[0].Data.Take(hex.Sections[0].Length).ToArray());
-			Assert.Equal(0x10200, hex.Sections[1].BaseAddress);
-			Assert.Equal(high, hex.Sections[1].Data.Take(hex.Sections[1].Length).ToArray());
+			Assert.Equal(3, hex.Sections.Count);
+			HexSection first = hex.Sections.Single(x => x.BaseAddress == 0x1000);
+			Assert.Equal(low, first.Data.Take(first.Length).ToArray());
+			HexSection second = hex.Sections.Single(x => x.BaseAddress == 0x10200);
+			Assert.Equal(high, second.Data.Take(second.Length).ToArray());
+			HexSection third = hex.Sections.Single(x => x.BaseAddress == unchecked((int)0x80000010));
+			Assert.Equal(high, third.Data.Take(third.Length).ToArray());
 		}
 
 		[Fact]

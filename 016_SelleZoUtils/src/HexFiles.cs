@@ -266,7 +266,7 @@ namespace SelleZo.Utils
 		{
 			// Gap between the current end of the block and the new address; positive means the
 			// hole is padded with FillByte so later bytes stay at address - baseAddress.
-			long space = address - baseAddress - dataStream.Length;
+			long space = (long)(uint)address - baseAddress - dataStream.Length;
 			if (space > 0)
 			{
 				dataStream.Seek(0, SeekOrigin.End);
@@ -276,7 +276,7 @@ namespace SelleZo.Utils
 
 			// Seeking inside existing data overwrites it; seeking to the end appends. Stream
 			// length grows only when writing past the end.
-			dataStream.Seek(address - baseAddress, SeekOrigin.Begin);
+			dataStream.Seek((long)(uint)address - baseAddress, SeekOrigin.Begin);
 			dataStream.Write(data, offset, count);
 		}
 
@@ -290,7 +290,7 @@ namespace SelleZo.Utils
 		{
 			// Assumes address is at or above baseAddress; bytes past the current end extend the
 			// stream.
-			dataStream.Seek(address - baseAddress, SeekOrigin.Begin);
+			dataStream.Seek((long)(uint)address - baseAddress, SeekOrigin.Begin);
 			for (uint i = 0; i < length; i++)
 				dataStream.WriteByte(fill);
 		}
