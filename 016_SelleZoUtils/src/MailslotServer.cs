@@ -280,7 +280,7 @@ namespace SelleZo.Utils
 		{
 			if (_thread == null)
 				throw new InvalidOperationException("The mailslot is not open.");
-			if (_thread.ThreadState != ThreadState.Running)
+			if ((_thread.ThreadState & ~ThreadState.Background) != ThreadState.Running)
 				throw new InvalidOperationException("The thread is not running.");
 			// Thread.Suspend and Resume are obsolete in .NET, hence the attribute; a thread
 			// suspended while holding a lock blocks others.
@@ -295,7 +295,7 @@ namespace SelleZo.Utils
 		{
 			if (_thread == null)
 				throw new InvalidOperationException("The mailslot is not open.");
-			if (_thread.ThreadState != ThreadState.Suspended)
+			if ((_thread.ThreadState & ~ThreadState.Background) != ThreadState.Suspended)
 				throw new InvalidOperationException("The thread is not suspended.");
 			_thread.Resume();
 		}
