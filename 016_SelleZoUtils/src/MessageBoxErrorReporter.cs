@@ -79,13 +79,13 @@ namespace SelleZo.Utils
 			{
 				if (_showExceptionSource)
 				{
-					// StackTrace is null for an exception that was never thrown, and ToString on
-					// it would then throw.
-					message.AppendFormat("From {0}: {1}" + _endOfLine + "{2}" + _endOfLine, e.Source, e.Message, e.StackTrace.ToString());
+					// StackTrace is null for an exception that was never thrown, and it is then
+					// shown as empty.
+					message.AppendFormat("From {0}: {1}" + _endOfLine + "{2}" + _endOfLine, e.Source, e.Message, e.StackTrace);
 				}
 				else
 				{
-					message.AppendFormat("{0}" + _endOfLine + "{1}" + _endOfLine, e.Message, e.StackTrace.ToString());
+					message.AppendFormat("{0}" + _endOfLine + "{1}" + _endOfLine, e.Message, e.StackTrace);
 				}
 			}
 			else
@@ -93,7 +93,7 @@ namespace SelleZo.Utils
 				if (_showExceptionSource)
 				{
 					// The source is padded to 20 characters so messages line up in columns.
-					message.AppendFormat("From {0}\t: {1}", e.Source.PadRight(20), e.Message);
+					message.AppendFormat("From {0}\t: {1}", (e.Source ?? string.Empty).PadRight(20), e.Message);
 				}
 				else
 				{
