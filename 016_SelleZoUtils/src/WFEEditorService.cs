@@ -156,6 +156,8 @@ namespace SelleZo.Utils
       _dropDownHolder.ShowDialog();
 
       _canceled = _dropDownHolder.Canceled;
+      // Detach the hosted control so the holder's disposal does not dispose it.
+      control.Parent = null;
       _dropDownHolder.Dispose();
       _dropDownHolder = null;
     }
