@@ -15,7 +15,7 @@ namespace PIDMonitor.Tests
 		// The shipped databases, found from this source file's place in the repository.
 		static string DbFile(string name, [CallerFilePath] string here = "")
 		{
-			return Path.Combine(Path.GetDirectoryName(here), "..", "003_PIDMonitor", "src", "Properties", name);
+			return Path.Combine(Path.GetDirectoryName(here), "..", "PIDMonitor", "src", "Properties", name);
 		}
 
 		static void Load(DiagnosticInfo db, string file)

@@ -16,7 +16,7 @@ using static PIDMonitor.Tests.Members;
 namespace PIDMonitor.Tests
 {
 	/// <summary>
-	/// The plug-ins 005 (diagnostics editor), 007 (mailslot server) and 009 (plot tab) in the program
+	/// The plug-ins PIDMonitor.EditDiagnostics, PIDMonitor.MailslotServer and PIDMonitor.PlotTab in the program
 	/// started by Program.Main, with a user.config that preloads only the plug-ins a test names
 	/// (besides the module tabs), the S3000 chosen by hand and virtual CAN channel 0.
 	/// </summary>

@@ -1,11 +1,11 @@
 /*
  * Stand-in for the mailslot calls of kernel32.dll that SelleZo.Utils' MailslotServer imports
- * (016 MailslotServer.cs): CreateMailslot, GetMailslotInfo, CreateFile on \\.\mailslot\NAME,
+ * (SelleZo.Utils MailslotServer.cs): CreateMailslot, GetMailslotInfo, CreateFile on \\.\mailslot\NAME,
  * ReadFile, WriteFile and CloseHandle. Mono has no mailslots, so here a mailslot is a Unix datagram
  * socket in the abstract namespace, named after the mailslot (case-insensitive, as on Windows):
  * any process on this machine that opens \\.\mailslot\NAME with CreateFile writes whole messages
  * to it, and the one handle made by CreateMailslot reads them in order.
- * Built by 016_SelleZoUtils/SelleZo.Utils.csproj with gcc into bin/libkernel32.so;
+ * Built by SelleZo.Utils/SelleZo.Utils.csproj with gcc into bin/libkernel32.so;
  * SelleZo.Utils.dll.config maps kernel32.dll to it. Strings arrive as UTF-8 (Mono marshals
  * CharSet.Auto so); errors are left in errno as Win32 error codes, where Mono's SetLastError reads
  * them.
