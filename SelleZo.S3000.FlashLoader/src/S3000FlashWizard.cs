@@ -198,19 +198,26 @@ namespace SelleZo.S3000.FlashLoader {
 					_connection.Disconnect();
 				}
 
-				if (_connectionSet == false) {
-					IDisposable disposer = _connection as IDisposable;
-					if (disposer != null) {
-						disposer.Dispose();
-					}
-					_connection = null;
-				}
+				DisposeOwnConnection();
 			}));
 		}
 
 		#endregion
 
 		#region Private Methods
+		/// <summary>
+		/// Disposes of the connection when this wizard opened it, not the caller.
+		/// </summary>
+		private void DisposeOwnConnection() {
+			if (_connectionSet == false) {
+				IDisposable disposer = _connection as IDisposable;
+				if (disposer != null) {
+					disposer.Dispose();
+				}
+				_connection = null;
+			}
+		}
+
 		/// <summary>
 		/// Returns false for a missing file or one whose header cannot be parsed. It never throws,
 		/// so it can drive the Next button directly.
@@ -536,12 +543,10 @@ namespace SelleZo.S3000.FlashLoader {
 
 				try {
 					// connect
-					if (this._connection != null && this._connectionSet == false) {
-						if (this._connection.IsConnected) this._connection.Disconnect();
-						IDisposable previous = this._connection as IDisposable;
-						if (previous != null) previous.Dispose();
-						this._connection = null;
+					if (this._connection != null && this._connectionSet == false && this._connection.IsConnected) {
+						this._connection.Disconnect();
 					}
+					DisposeOwnConnection();
 					this._connectionSet = false;
 					// A connection built here belongs to the wizard. The ownership flags are reset
 					// so CompleteFlash will both disconnect and dispose it.
@@ -551,9 +556,7 @@ namespace SelleZo.S3000.FlashLoader {
 					this._connectionPreConnected = false;
 					this._connection.Connect();
 				} catch (Exception ex) {
-					IDisposable failed = this._connection as IDisposable;
-					if (failed != null) failed.Dispose();
-					this._connection = null;
+					DisposeOwnConnection();
 					MessageBoxErrorReporter errReporter = new MessageBoxErrorReporter();
 					errReporter.ReportError(RES.ERR_OPENCONNECTION, ex);
 					e.Cancel = true;

@@ -304,18 +304,23 @@ namespace SelleZo.MEFI.FlashLoader
                         // left open for the caller.
                         this._connection.Disconnect();
                     }
-                    // Dispose of any own created connections.
-                    if (!this._connectionSet)
-                    {
-                        IDisposable disposable = this._connection as IDisposable;
-                        if (disposable != null)
-                        {
-                            disposable.Dispose();
-                        }
-                        this._connection = null;
-                    }
+                    DisposeOwnConnection();
                 };
             this.Invoke(d);
+        }
+
+        private void DisposeOwnConnection()
+        {
+            // Dispose of any own created connections.
+            if (!this._connectionSet)
+            {
+                IDisposable disposable = this._connection as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+                this._connection = null;
+            }
         }
 
         /// <summary>
@@ -671,19 +676,11 @@ namespace SelleZo.MEFI.FlashLoader
                 try
                 {
                     // Release a connection opened on an earlier visit to this page.
-                    if ((this._connection != null) && !this._connectionSet)
+                    if ((this._connection != null) && !this._connectionSet && this._connection.IsConnected)
                     {
-                        if (this._connection.IsConnected)
-                        {
-                            this._connection.Disconnect();
-                        }
-                        IDisposable previous = this._connection as IDisposable;
-                        if (previous != null)
-                        {
-                            previous.Dispose();
-                        }
-                        this._connection = null;
+                        this._connection.Disconnect();
                     }
+                    DisposeOwnConnection();
                     // Flag the connection as needing to be disposed of.
                     this._connectionSet = false;
                     this._connection = new SelleZo.J1939.Connection();
@@ -698,12 +695,7 @@ namespace SelleZo.MEFI.FlashLoader
                 }
                 catch (Exception ex)
                 {
-                    IDisposable failed = this._connection as IDisposable;
-                    if (failed != null)
-                    {
-                        failed.Dispose();
-                    }
-                    this._connection = null;
+                    DisposeOwnConnection();
                     MessageBoxErrorReporter mbe = new MessageBoxErrorReporter();
                     mbe.ReportError(RES.ERR_OPENCONNECTION, ex);
                     e.Cancel = true;
