@@ -79,6 +79,7 @@ namespace PIDMonitor.Tests
 						MethodInfo load = service.GetType().GetMethod("LoadExtension");
 						foreach (string name in new[] { "PIDMonitor.EditDiagnostics", "PIDMonitor.MailslotServer", "PIDMonitor.PlotTab" })
 							load.Invoke(service, new object[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".dll") });
+						load.Invoke(service, new object[] { typeof(PairedExtenderA).Assembly.Location });
 						string refused = "";
 						try
 						{
@@ -100,16 +101,23 @@ namespace PIDMonitor.Tests
 					Assert.Contains("tab Plot", shown);
 					Assert.Equal(Path.Combine(program.ProgramFolder, "SelleZo.Utils.dll") + " does not contain any PIDMonitor extensions.", shown.Last());
 
-					// Configure Extensions: check the mailslot server and the plot tab to preload them.
-					program.OnWindow(f =>
+					// Configure Extensions: check the mailslot server and the plot tab to preload them;
+					// two plug-ins of one assembly follow each other's check and uncheck.
+					string[] paired = program.OnWindow(f =>
 					{
 						Form dialog = Dialog(f, "ExtensionConfigForm");
 						foreach (ListViewItem item in Field<ListView>(dialog, "extensionListView").Items)
 							if (item.SubItems[2].Text == "PIDMonitor.MailslotServer" || item.SubItems[2].Text == "PIDMonitor.PlotTab")
 								item.Checked = true;
+						ListViewItem[] pair = Field<ListView>(dialog, "extensionListView").Items.Cast<ListViewItem>()
+							.Where(i => i.SubItems[1].Text.StartsWith("Paired")).ToArray();
+						pair[0].Checked = true;
+						string afterCheck = pair[0].Checked + " " + pair[1].Checked;
+						pair[0].Checked = false;
 						dialog.Close();
-						return 0;
+						return new[] { afterCheck, pair[0].Checked + " " + pair[1].Checked };
 					});
+					Assert.Equal(new[] { "True True", "False False" }, paired);
 				}
 				using (ProgramHost program = new ProgramHost(folder))
 				{
@@ -122,6 +130,12 @@ namespace PIDMonitor.Tests
 				Directory.Delete(folder, true);
 			}
 		}
+
+		[PIDMonitor.Extensibility.PIDMonitorExtender("Paired A")]
+		public class PairedExtenderA { public PairedExtenderA(System.ComponentModel.IContainer container) { } }
+
+		[PIDMonitor.Extensibility.PIDMonitorExtender("Paired B")]
+		public class PairedExtenderB { public PairedExtenderB(System.ComponentModel.IContainer container) { } }
 
 		/// <summary>The kernel32 calls MailslotServer declares, which reach the native stand-in.</summary>
 		static object Win32(string name, params object[] args)

@@ -413,15 +413,6 @@ namespace PIDMonitor.Forms
                         return;
                 }
 
-                // Otherwise, if the user wants to remove this extension, uncheck the duplicates
-                // and remove the extension from the list.
-                foreach (ListViewItem checkingItem in duplicates)
-                {
-                    item = checkingItem;
-                    // These unchecks re-enter OnItemCheck; the path is still saved then, so each
-                    // may ask its own warning again.
-                    item.Checked = false;
-                }
                 // Each saved path is loaded and compared by assembly, because the stored path may
                 // differ from the assembly's current location.
                 for (int i = settings.LoadedExtensions.Count - 1; i >= 0; --i)
@@ -439,6 +430,13 @@ namespace PIDMonitor.Forms
                     {
                         settings.LoadedExtensions.RemoveAt(i);
                     }
+                }
+                // Then uncheck the duplicates. The path is gone by now, so their re-entered
+                // OnItemCheck returns early instead of unchecking this item again.
+                foreach (ListViewItem checkingItem in duplicates)
+                {
+                    item = checkingItem;
+                    item.Checked = false;
                 }
             }
         }
