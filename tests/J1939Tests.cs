@@ -229,6 +229,11 @@ namespace PIDMonitor.Tests
             Assert.Equal(new[] { "110-3", "94-4", "520192-31" }, codes.Select(c => c.ToString()));
             Assert.Equal(new[] { 1, 2, 127 }, codes.Select(c => c.OccurrenceCount));
 
+            // a group reference made with a rate keeps it through a save
+            db.Modules[0].GroupRefs[1] = new GroupRef("DM1", 1000);
+            db.LoadXml(db.GetXml());
+            Assert.Equal(1000, db.Modules[0].GroupRefs[1].RequestRate);
+
             // a hex group number, which the reader itself would take, breaks the schema's xs:int
             Exception e = Assert.ThrowsAny<Exception>(() => db.LoadXml(string.Format(Db, "0xFEEE")));
             Assert.IsAssignableFrom<XmlSchemaException>(e.InnerException);

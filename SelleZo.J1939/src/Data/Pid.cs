@@ -942,6 +942,7 @@ namespace SelleZo.J1939.Data
         {
             Name = name;
             RequestRate = requestRate;
+            HasRequestRate = requestRate > 0;
         }
 
         public string Name { get { return name; } set { name = value; } }
