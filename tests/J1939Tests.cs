@@ -260,6 +260,26 @@ namespace PIDMonitor.Tests
                     Thread.Sleep(10);
                 Assert.Equal(50.0, Get(group, "Coolant"));
                 Assert.Equal(15.0, Get(group, "OilTemp"));
+
+                // connected again at a sample period of 250 ms, ET1 (100 ms) is asked on every tick
+                Global.SamplePeriod = 250;
+                try
+                {
+                    conn.Disconnect();
+                    conn.Connect();
+                    using (Node listener = new Node())
+                    {
+                        listener.Wait(Id(6, 0xEA, 0x00, 0x83));
+                        sw.Restart();
+                        listener.Wait(Id(6, 0xEA, 0x00, 0x83));
+                        listener.Wait(Id(6, 0xEA, 0x00, 0x83));
+                        Assert.InRange(sw.ElapsedMilliseconds, 400, 800);
+                    }
+                }
+                finally
+                {
+                    Global.SamplePeriod = 50;
+                }
             }
         }
     }

@@ -92,10 +92,9 @@ namespace SelleZo.J1939.Data
 
         private void OnConnected(object sender, EventArgs e)
         {
-            BuildRequestTable();
-            // The table is built with the old interval, then the interval is changed; entry counts
-            // are therefore based on the old period.
+            // The interval is set first, so the table's tick counts are based on the real period.
             requestTimer.Interval   = SelleZo.CAN.Global.SamplePeriod;
+            BuildRequestTable();
             requestTimer.Enabled    = true;
         }
 
