@@ -153,10 +153,9 @@ namespace SelleZo.J1939
                             state = States.Timeout;
                             goto case States.Timeout;
                         }
-                        // This runs before the null check below, so a Receive-state call with no
-                        // packet and onTimer false would fail here. Control-message calls only
-                        // reach this after the state has left Receive.
-                        if (receivedPacket.SequenceNum != nextPacket + 1)
+                        // A control-message call (a CTS, say) brings no packet and skips the
+                        // sequence check.
+                        if (receivedPacket != null && receivedPacket.SequenceNum != nextPacket + 1)
                         {
                             SetTimeout(TimeoutTr);
                             // On a unicast session an out-of-order packet makes the receiver ask
