@@ -10,7 +10,7 @@ namespace SelleZo.CAN
     /// Represents a CAN device type.
     /// </summary>
     [ComDefaultInterface(typeof(IDeviceInfo))]
-    [Guid("80f67d61-28cf-4a39-a03c-c638c040053b")]
+    [Guid("bcbc86f8-a521-4ad8-bd88-2a222c6d4c2b")]
     [ClassInterface(ClassInterfaceType.None)]
     [Serializable()]
     public sealed class DeviceInfo : IDeviceInfo
