@@ -61,6 +61,12 @@ namespace PIDMonitor.Tests
 				Assert.Equal(Sample(true), img.Sections[0].GetData());
 				Assert.Equal(Sample(false), img.Sections[1].GetData());
 
+				// the checksum data holds each section at its address, one straight after another
+				S3KSectionCollection sections = new S3KSectionCollection();
+				sections.Add(new S3KSection(0x10, 3, new byte[] { 1, 2, 3 }));
+				sections.Add(new S3KSection(0x13, 2, new byte[] { 4, 5 }));
+				Assert.Equal(new byte[] { 0, 1, 2, 3, 4, 5, 0 }, sections.GetChecksumData(0x0F, 0x16));
+
 				S3KImageInfo info = new S3KImageInfo();
 				info.ReadFile(file);
 				foreach (S3KImageInfo i in new[] { img.ImageInfo, info })

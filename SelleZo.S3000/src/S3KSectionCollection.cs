@@ -70,7 +70,8 @@ namespace SelleZo.S3000
                     throw new Exception("Checksum address is out of bounds.");
 
                 byte[] dataIn = sec.GetChecksumData(0, (sec.Address + sec.Length) < end ? sec.Length : (end - sec.Address));
-                mem.Write(dataIn, 0, dataIn.Length);
+                // The section's checksum data ends in 4 spare bytes that are not part of the image.
+                mem.Write(dataIn, 0, dataIn.Length - 4);
             }
 
             if (mem.Position != (end - start))
