@@ -262,6 +262,7 @@ namespace PIDMonitor.Tests
                 Assert.Equal(15.0, Get(group, "OilTemp"));
 
                 // connected again at a sample period of 250 ms, ET1 (100 ms) is asked on every tick
+                int samplePeriod = Global.SamplePeriod;
                 Global.SamplePeriod = 250;
                 try
                 {
@@ -278,7 +279,7 @@ namespace PIDMonitor.Tests
                 }
                 finally
                 {
-                    Global.SamplePeriod = 50;
+                    Global.SamplePeriod = samplePeriod;
                 }
             }
         }

@@ -106,11 +106,11 @@ namespace PIDMonitor.Tests
 					string[] paired = program.OnWindow(f =>
 					{
 						Form dialog = Dialog(f, "ExtensionConfigForm");
-						foreach (ListViewItem item in Field<ListView>(dialog, "extensionListView").Items)
+						ListViewItem[] items = Field<ListView>(dialog, "extensionListView").Items.Cast<ListViewItem>().ToArray();
+						foreach (ListViewItem item in items)
 							if (item.SubItems[2].Text == "PIDMonitor.MailslotServer" || item.SubItems[2].Text == "PIDMonitor.PlotTab")
 								item.Checked = true;
-						ListViewItem[] pair = Field<ListView>(dialog, "extensionListView").Items.Cast<ListViewItem>()
-							.Where(i => i.SubItems[1].Text.StartsWith("Paired")).ToArray();
+						ListViewItem[] pair = items.Where(i => i.SubItems[1].Text.StartsWith("Paired")).ToArray();
 						pair[0].Checked = true;
 						string afterCheck = pair[0].Checked + " " + pair[1].Checked;
 						pair[0].Checked = false;
